@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class LocalizeSetting : ScriptableObject {
+    public string currentLanguage = "JPN";
+}

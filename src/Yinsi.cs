@@ -1,0 +1,41 @@
+/*
+ * Keeps the first instance across scene loads; at start it calls MrN's Login when consent was
+ * stored as Yes, otherwise sets isYSZC and calls ShowYinsi.
+ */
+using UnityEngine;
+
+public class Yinsi : MonoBehaviour
+{
+    public static Yinsi instance;
+
+    public static bool isYSZC;
+
+    private void Awake()
+    {
+        if (instance == null)
+        {
+            Object.DontDestroyOnLoad(base.gameObject);
+            instance = this;
+        }
+    }
+
+    private void Start()
+    {
+        // Any stored value other than exactly "Yes", including a missing key, leads to the prompt.
+        string @string = PlayerPrefs.GetString("yszcYes", "No");
+        if (@string.Equals("Yes"))
+        {
+            MrN.GetInstance().Login();
+            return;
+        }
+        isYSZC = true;
+        MrN.GetInstance().ShowYinsi();
+    }
+
+    public void Onclick()
+    {
+        Debug.Log(base.gameObject.name);
+        isYSZC = true;
+        MrN.GetInstance().ShowYinsi();
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * Holds a static shadow switch shared by every instance.
+ */
+using UnityEngine;
+
+
+
+public class _2DxFX : MonoBehaviour
+{
+	static public bool ActiveShadow = true;
+}
