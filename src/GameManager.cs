@@ -204,7 +204,7 @@ public class GameManager : UniqueObject<GameManager>
 
         if (OdekakeManager.instance.isOut())
         {
-            int outRemainTime = OdekakeManager.instance.GetRemainTime();
+            int outRemainTime = (int)OdekakeManager.instance.GetRemainTime();
             id++;
         }
         else
@@ -212,7 +212,7 @@ public class GameManager : UniqueObject<GameManager>
             id++;
         }
 
-        int dayRemainTime = DayManager.instance.GetRemainTime();
+        int dayRemainTime = (int)DayManager.instance.GetRemainTime();
         id++;
         id++;
         id++;

@@ -2,7 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 using System;
-using TextParse;
 using UnityEngine.SceneManagement;
 
 public class HelpManager : MonoBehaviour

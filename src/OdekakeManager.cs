@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
-using MUtility;
 
 public class OdekakeManager : UniqueObject<OdekakeManager>
 {
@@ -215,7 +214,7 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
             }
         }
 
-        execManagerScript.SetParam(0, new ExecManager.TIME() { Min = timeSum, }, new ExecManager.TIME() { Min = timeSum, });
+        execManagerScript.SetParam(0, new ExecManager.TIME() { Min = timeSum, }, new ExecManager.TIME() { Min = timeSum, }, false);
         execManagerScript.Init(0, true);
         nowOdekakeTime = 0;
         odekakeReturnTime = timeSum * 60;

@@ -5,7 +5,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using Extensions;
 
 /// <summary> PSD取り込み時に使用する 可変長可能なリストのView用クラス </summary> 
 /// <typeparam name="TView"> PSD取り込み時に使用するViewのクラス </typeparam>

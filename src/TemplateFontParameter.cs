@@ -28,7 +28,8 @@ public class TemplateFontParameter : ScriptableObject
 		Large,
 		VeryLarge,
 
-		Max
+		Max,
+		Custom
 	};
 
 	/// <summary>
@@ -57,6 +58,7 @@ public class TemplateFontParameter : ScriptableObject
 		Yellow,
 		Orange,
 
-		Max
+		Max,
+		None
 	};
 }

@@ -53,6 +53,7 @@ public class ViewObserver_Kuji : MonoBehaviour
 				boxGachaScript.AddBox(i);
 			}
 		}
+		boxGachaScript.Load();
 	}
 
 	// Use this for initialization

@@ -49,8 +49,8 @@ public class ViewObserver_Memory : MonoBehaviour {
 
         placeIconImage.sprite = (Sprite)Resources.Load<Sprite>("LandIcon" + (PlaceManager.instance.GetPlaceID(OdekakeManager.instance.odekakeEventParamList.param[id].PLACE, true) + 1).ToString("D2"));
 
-        titleText.text = OdekakeManager.instance.GetOdekakeNameText(id);
-        explainText.text = OdekakeManager.instance.GetOdekakeInfoText(id);
+        titleText.text = OdekakeManager.instance.GetOdekakeNameText(id, isNight);
+        explainText.text = OdekakeManager.instance.GetOdekakeInfoText(id, isNight);
 
         OdekakeManager.instance.odekakeEventCount[id]++;
         OdekakeManager.instance.odekakeEventCount[id] = Mathf.Min(OdekakeManager.instance.odekakeEventCount[id], 10000);

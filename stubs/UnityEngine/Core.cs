@@ -1,0 +1,319 @@
+// Stand-in for UnityEngine's object model: Object, GameObject, Component, Transform, RectTransform, Behaviour, MonoBehaviour, ScriptableObject, attributes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum HideFlags { None = 0, DontSaveInBuild = 16, HideAndDontSave = 61, DontSave = 52 }
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum Space { World, Self }
+
+	public class Object
+	{
+		static int nextId = 1;
+		internal bool destroyed;
+		internal readonly int id = nextId++;
+		string objName = "";
+		public virtual string name { get => objName; set => objName = value; }
+		public HideFlags hideFlags { get; set; }
+		public int GetInstanceID() => id;
+		public override string ToString() => name + " (" + GetType().Name + ")";
+		public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
+		public override int GetHashCode() => id;
+		static bool IsNull(Object o) => o is null || o.destroyed;
+		public static bool operator ==(Object a, Object b) { bool an = IsNull(a), bn = IsNull(b); return an || bn ? an && bn : ReferenceEquals(a, b); }
+		public static bool operator !=(Object a, Object b) => !(a == b);
+		public static implicit operator bool(Object o) => !IsNull(o);
+
+		public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
+		public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
+		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
+		public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
+		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, false, null);
+		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false, null);
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Instantiate(original, parent, worldPositionStays, null);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Instantiate(original, null, false, (position, rotation));
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false, (position, rotation));
+		public static Object Instantiate(Object original) => Engine.Instantiate(original, null, false, null);
+		public static Object Instantiate(Object original, Transform parent) => Engine.Instantiate(original, parent, false, null);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, null, false, (position, rotation));
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Instantiate(original, parent, false, (position, rotation));
+		public static Object FindObjectOfType(Type type) => Engine.FindObjects(type, false).FirstOrDefault();
+		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+		public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)Engine.FindObjects(typeof(T), includeInactive).FirstOrDefault();
+		public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type, false).ToArray();
+		public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T), false).Cast<T>().ToArray();
+		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Engine.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
+	}
+
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool activeSelfValue = true;
+		internal Engine.SceneData sceneData;
+		internal bool isPrefab;
+		public Transform transform { get; internal set; }
+		public string tag { get; set; } = "Untagged";
+		public int layer { get; set; }
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, new Type[0]) { }
+		public GameObject(string name, params Type[] types)
+		{
+			this.name = name;
+			bool rect = types.Contains(typeof(RectTransform));
+			transform = rect ? new RectTransform() : new Transform();
+			transform.gameObject = this;
+			components.Add(transform);
+			Engine.Created(this);
+			foreach (Type t in types) if (t != typeof(RectTransform) && t != typeof(Transform)) AddComponent(t);
+		}
+		public GameObject gameObject => this;
+		public bool activeSelf => activeSelfValue;
+		public bool activeInHierarchy => !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		public SceneManagement.Scene scene => new SceneManagement.Scene(sceneData);
+		public bool isStatic { get; set; }
+		public void SetActive(bool value) => Engine.SetActive(this, value);
+		public bool CompareTag(string t) => tag == t;
+		public Component AddComponent(Type type) => Engine.AddComponent(this, type);
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+		public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => !c.destroyed && c is T);
+		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
+		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+		public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
+		public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Engine.Descendants(this, includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
+		public Component GetComponentInChildren(Type type, bool includeInactive = false) => Engine.Descendants(this, includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
+		public T GetComponentInParent<T>(bool includeInactive = false)
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+				if (includeInactive || t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
+			return default;
+		}
+		public T[] GetComponentsInParent<T>(bool includeInactive = false)
+		{
+			var list = new List<T>();
+			for (Transform t = transform; t != null; t = t.parent) if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
+			return list.ToArray();
+		}
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Engine.SendMessage(this, methodName, value, false);
+		public void SendMessage(string methodName, SendMessageOptions options) => Engine.SendMessage(this, methodName, null, false);
+		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Engine.SendMessage(this, methodName, value, true);
+		public static GameObject Find(string name) => Engine.FindGameObject(name);
+		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
+		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
+		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+		public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
+	}
+	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+
+	public class Component : Object
+	{
+		public GameObject gameObject { get; internal set; }
+		public Transform transform => gameObject?.transform;
+		public override string name { get => gameObject != null ? gameObject.name : base.name; set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
+		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+		public bool CompareTag(string t) => gameObject.tag == t;
+		public Component GetComponent(Type type) => gameObject.GetComponent(type);
+		public T GetComponent<T>() => gameObject.GetComponent<T>();
+		public Component GetComponent(string type) => gameObject.GetComponent(type);
+		public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
+		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+		public Component[] GetComponents(Type type) => gameObject.GetComponents(type);
+		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+		public Component GetComponentInChildren(Type type, bool includeInactive = false) => gameObject.GetComponentInChildren(type, includeInactive);
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
+		public T GetComponentInParent<T>(bool includeInactive = false) => gameObject.GetComponentInParent<T>(includeInactive);
+		public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(methodName, value, options);
+		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.BroadcastMessage(methodName, value, options);
+	}
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform parentValue;
+		internal readonly List<Transform> children = new List<Transform>();
+		public Vector3 localPosition { get; set; }
+		public Quaternion localRotation { get; set; } = Quaternion.identity;
+		public Vector3 localScale { get; set; } = Vector3.one;
+		public Transform parent { get => parentValue; set => SetParent(value, true); }
+		public int childCount => children.Count;
+		public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
+		public bool hasChanged { get; set; }
+		public Vector3 lossyScale => parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale);
+		public Vector3 position
+		{
+			get => parentValue == null ? localPosition : parentValue.position + Vector3.Scale(parentValue.lossyScale, localPosition);
+			set { if (parentValue == null) localPosition = value; else { Vector3 s = parentValue.lossyScale, d = value - parentValue.position; localPosition = new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z)); } }
+		}
+		static float Div(float a, float b) => b == 0 ? 0 : a / b;
+		public Quaternion rotation { get => parentValue == null ? localRotation : parentValue.rotation * localRotation; set => localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
+		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+		public Vector3 right => rotation * Vector3.right;
+		public Vector3 up => rotation * Vector3.up;
+		public Vector3 forward => rotation * Vector3.forward;
+		public Transform GetChild(int index) => children[index];
+		public void SetParent(Transform p) => SetParent(p, true);
+		public void SetParent(Transform p, bool worldPositionStays) => Engine.SetParent(this, p, worldPositionStays);
+		public int GetSiblingIndex() => parentValue != null ? parentValue.children.IndexOf(this) : Engine.RootIndex(this);
+		public void SetSiblingIndex(int index) => Engine.SetSiblingIndex(this, index);
+		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+		public void SetAsFirstSibling() => SetSiblingIndex(0);
+		public Transform Find(string n)
+		{
+			Transform t = this;
+			foreach (string part in n.Split('/'))
+			{
+				t = t.children.FirstOrDefault(c => c.gameObject.name == part);
+				if (t == null) return null;
+			}
+			return t;
+		}
+		public Transform FindChild(string n) => Find(n);
+		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
+		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
+		public void Translate(Vector3 v) => localPosition += v;
+		public void Translate(float x, float y, float z) => localPosition += new Vector3(x, y, z);
+		public void Translate(Vector3 v, Space space) => position += v;
+		public void Rotate(Vector3 e) => localRotation = localRotation * Quaternion.Euler(e);
+		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+		public void Rotate(Vector3 e, Space space) => Rotate(e);
+		public void Rotate(float x, float y, float z, Space space) => Rotate(new Vector3(x, y, z));
+		public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+		public void LookAt(Transform t) { }
+		public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
+		public Vector3 InverseTransformPoint(Vector3 p) { Vector3 s = lossyScale, d = p - position; return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z)); }
+		public Vector3 TransformDirection(Vector3 d) => rotation * d;
+		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+	}
+
+	public sealed class RectTransform : Transform
+	{
+		public enum Edge { Left, Right, Top, Bottom }
+		public enum Axis { Horizontal, Vertical }
+		public Vector2 sizeDelta { get; set; }
+		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
+		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
+		public Vector2 offsetMin { get => anchoredPosition - Vector2.Scale(sizeDelta, pivot); set { Vector2 max = offsetMax; sizeDelta = max - value; anchoredPosition = value + Vector2.Scale(sizeDelta, pivot); } }
+		public Vector2 offsetMax { get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); set { Vector2 min = offsetMin; sizeDelta = value - min; anchoredPosition = min + Vector2.Scale(sizeDelta, pivot); } }
+		public void SetSizeWithCurrentAnchors(Axis axis, float size) => sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
+		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size) => SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
+		public void GetWorldCorners(Vector3[] corners)
+		{
+			Vector3 p = position, s = lossyScale; Rect r = rect;
+			corners[0] = p + new Vector3(r.xMin * s.x, r.yMin * s.y); corners[1] = p + new Vector3(r.xMin * s.x, r.yMax * s.y);
+			corners[2] = p + new Vector3(r.xMax * s.x, r.yMax * s.y); corners[3] = p + new Vector3(r.xMax * s.x, r.yMin * s.y);
+		}
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool enabledValue = true;
+		public bool enabled { get => enabledValue; set => Engine.SetEnabled(this, value); }
+		public bool isActiveAndEnabled => enabledValue && gameObject != null && gameObject.activeInHierarchy;
+	}
+
+	public class Coroutine : YieldInstruction
+	{
+		internal IEnumerator routine;
+		internal MonoBehaviour owner;
+		internal bool done;
+		internal object waiting;
+		internal float resumeAt;
+		internal bool realtime;
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool awoken, started, enabledCalled;
+		public bool useGUILayout { get; set; } = true;
+		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+		public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, 0).Invoke(this, null));
+		public Coroutine StartCoroutine(string methodName, object value) => StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, 1).Invoke(this, new[] { value }));
+		public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
+		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.routine == routine);
+		public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.routine.GetType().Name.Contains("<" + methodName + ">"));
+		public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
+		public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1);
+		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
+		public void CancelInvoke() => Engine.CancelInvoke(this, null);
+		public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
+		public bool IsInvoking() => Engine.IsInvoking(this, null);
+		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
+		public static void print(object message) => Debug.Log(message);
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+		public static ScriptableObject CreateInstance(Type type) { var o = (ScriptableObject)Activator.CreateInstance(type, true); o.name = type.Name; return o; }
+	}
+
+	public class YieldInstruction { }
+	public abstract class CustomYieldInstruction : IEnumerator
+	{
+		public abstract bool keepWaiting { get; }
+		public object Current => null;
+		public bool MoveNext() => keepWaiting;
+		public virtual void Reset() { }
+	}
+	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+	public class WaitForSecondsRealtime : CustomYieldInstruction
+	{
+		float until;
+		public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
+		public override bool keepWaiting => Time.unscaledTime < until;
+	}
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public sealed class WaitUntil : CustomYieldInstruction { Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => !p(); }
+	public sealed class WaitWhile : CustomYieldInstruction { Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => p(); }
+
+	public class AsyncOperation : YieldInstruction
+	{
+		internal Action activate;
+		internal bool doneValue;
+		bool allow = true;
+		public bool isDone => doneValue;
+		public float progress => doneValue ? 1f : 0.9f;
+		public int priority { get; set; }
+		public bool allowSceneActivation { get => allow; set { allow = value; } }
+		public event Action<AsyncOperation> completed;
+		internal void Finish() { doneValue = true; completed?.Invoke(this); }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class PropertyAttribute : Attribute { }
+	public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+	public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+	public sealed class MinAttribute : PropertyAttribute { public MinAttribute(float min) { } }
+	public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+	public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } public RequireComponent(Type t, Type t2) { } public RequireComponent(Type t, Type t2, Type t3) { } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } public AddComponentMenu(string menu, int order) { } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
+	[AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
+	[AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { public RuntimeInitializeOnLoadMethodAttribute() { } public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType t) { } }
+	public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
+}
+
+namespace UnityEngine.Serialization
+{
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
+}

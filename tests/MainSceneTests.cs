@@ -1,0 +1,111 @@
+// Scene "main", the core: start and resume (M1), the day clock and the night (M2), the back key to the title (M13).
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class MainSceneTests
+{
+	static void Enter(Play p)
+	{
+		p.Wait(3);
+		p.host.Tap();
+		p.Wait(1);
+		Assert.Equal("main", SceneManager.GetActiveScene().name);
+	}
+
+	static string Top(string section) => Play.Find("Canvas-top/DocumentRoot/" + section + "/TEXT_num").GetComponent<Text>().text;
+
+	// A save that is past the tutorial: the tutorial's last step turns isTutorial off, then the game saves on quit.
+	static Play Played()
+	{
+		var p = new Play();
+		Enter(p);
+		GameManager.instance.isTutorial = false;
+		p.Restart();
+		Enter(p);
+		Assert.False(GameManager.instance.isTutorial);
+		return p;
+	}
+
+	[Fact]
+	public void M1_FreshSaveShowsStartNumbersAndRestartResumes()
+	{
+		using var p = new Play();
+		Enter(p);
+		Assert.Equal(("300", "0", "1"), (Top("SECTION_coin"), Top("SECTION_ticket"), Top("SECTION_magicalClock")));
+		Assert.Equal("8/1", DayManager.instance.dayText.text);
+		Assert.True(GameManager.instance.isTutorial);
+		GameManager.instance.isTutorial = false;
+		GameManager.instance.AddCoin(55);
+		GameManager.instance.AddLotteryTicket(3);
+		p.Restart();
+		Enter(p);
+		Assert.Equal(("355", "3", "1"), (Top("SECTION_coin"), Top("SECTION_ticket"), Top("SECTION_magicalClock")));
+		Assert.Equal("8/1", DayManager.instance.dayText.text);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void SavedGameIsRestoredFieldByField()
+	{
+		using var p = Played();
+		GameManager gm = GameManager.instance;
+		gm.AddMagicalClock(4);
+		DayManager.instance.SetDay(7);
+		DayManager.instance.loopCount = 2;
+		ItemManager.instance.AddItem(3, 2);
+		int item3 = ItemManager.instance.GetItemNumberFromID(3);
+		(int, int, int) numbers = (gm.nowCoin, gm.nowLotteryTicket, gm.nowMagicClock);
+		p.Restart();
+		Enter(p);
+		Assert.Equal(numbers, (GameManager.instance.nowCoin, GameManager.instance.nowLotteryTicket, GameManager.instance.nowMagicClock));
+		Assert.Equal((7, 2, "8/7"), (DayManager.instance.GetDay(), DayManager.instance.loopCount, DayManager.instance.dayText.text));
+		Assert.Equal(item3, ItemManager.instance.GetItemNumberFromID(3));
+		Assert.Equal("5", Top("SECTION_magicalClock"));
+	}
+
+	[Fact]
+	public void M2_WaitingMovesTheClock()
+	{
+		using var p = Played();
+		float remain = DayManager.instance.GetRemainTime();
+		Quaternion needle = DayManager.instance.timeNeedle.rectTransform.rotation;
+		p.Wait(60);
+		Assert.InRange(remain - DayManager.instance.GetRemainTime(), 59f, 61f);
+		Assert.NotEqual(needle.eulerAngles.z, DayManager.instance.timeNeedle.rectTransform.rotation.eulerAngles.z);
+	}
+
+	[Fact]
+	public void DayEndsInTheNightThenTheNextDay()
+	{
+		using var p = Played();
+		DayManager.instance.GotoNight();
+		p.Wait(1);
+		Assert.True(DayManager.instance.GetIsNightEvent());
+		Assert.NotNull(Play.Find("Canvas-nightEvent/ViewObserver_NightEvent/SECTION_clock"));
+		p.Wait(12);
+		Assert.NotNull(Play.Find("SECTION_dawnText"));
+		Assert.Equal("8/2", DayManager.instance.dayText.text);
+		p.host.Tap();
+		p.Wait(1);
+		Assert.Null(Play.Find("Canvas-nightEvent"));
+		Assert.Equal(2, DayManager.instance.GetDay());
+		Assert.False(DayManager.instance.GetIsNightEvent());
+		Assert.True(DayManager.instance.GetRemainTime() > 7000);
+	}
+
+	[Fact]
+	public void M13_BackKeyOpensBackToTitleWhichSavesAndResumes()
+	{
+		using var p = Played();
+		GameManager.instance.AddCoin(70);
+		p.host.Key(KeyCode.Escape);
+		p.Click("Canvas-backTitle/DocumentRoot/BUTTON_title");
+		p.Wait(1);
+		Assert.Equal("top", SceneManager.GetActiveScene().name);
+		Assert.Equal(370, PlayerPrefs.GetInt("gameManager_nowCoin"));
+		Enter(p);
+		Assert.Equal("370", Top("SECTION_coin"));
+	}
+}
