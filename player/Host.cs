@@ -165,10 +165,13 @@ public class Host
 		return sb.ToString();
 	}
 
+	// The screen is 750 x 1334 around the origin; what stands outside it is not seen.
+	static bool OnScreen(GameObject g) { Vector3 c = Center(g); return Math.Abs(c.x) <= Screen.width / 2 && Math.Abs(c.y) <= Screen.height / 2; }
+
 	// What the screen shows: every visible text and picture, one a line, with the objects that hold them.
 	public static List<string> ScreenLines()
 	{
-		return Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => (g, d: Describe(g))).Where(x => x.d != x.g.name)
+		return Engine.AllObjects().Where(g => g.activeInHierarchy && OnScreen(g)).Select(g => (g, d: Describe(g))).Where(x => x.d != x.g.name)
 			.Select(x => x.d).ToList();
 	}
 

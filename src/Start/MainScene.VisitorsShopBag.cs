@@ -1,13 +1,13 @@
 // The game's start code, scene "main": the visitors at the shop, the coins, the item shop and the bag, with their prefabs.
+using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using static Build;
 
 public static partial class MainScene
 {
-	static GameObject shopCanvas, bagCanvas, bagPopupCanvas, bagRemoveCanvas;
-
-	static partial void BuildVisitorsShopBag()
+		static partial void BuildVisitorsShopBag()
 	{
 		// The shop front: twelve points where visitors stand (two rows), the boy, and the root the visitors and their comments go under.
 		GameObject bg = Node(null, "Canvas-BG_Char", typeof(Canvas));
@@ -36,13 +36,22 @@ public static partial class MainScene
 			g.GetComponent<Chara>().Set("commentPrefab", comment).Set("spriteRebderer", g.GetComponent<SpriteRenderer>());
 			return g;
 		});
-		Node<CharacterManager>(null, "CharacterManager").Set("createCharaList", points).Set("charaParamList", Asset<Entity_CharaParam>("Entity_CharaParam"))
+		CharacterManager cm = Node<CharacterManager>(null, "CharacterManager").Set("createCharaList", points).Set("charaParamList", Asset<Entity_CharaParam>("Entity_CharaParam"))
 			.Set("createCharaPrefab", chara).Set("magoObj", mago);
+
+		// The visitor timer: a visitor may come every 15 seconds, all day, looping; while the game was closed, the visits it missed come at load.
+		ExecManager timer = Node<ExecManager>(null, "ExecManager_Visitor");
+		timer.paramList = new[] { new ExecManager.Param { durationTime = new ExecManager.TIME { Hour = 2 }, activateTime = new ExecManager.TIME { Sec = 15 }, isLoop = true } };
+		timer.Set("exec", new UnityEvent()).Set("execFromLoad", new UnityEvent()).Set("execFinish", new UnityEvent());
+		timer.exec.AddListener(() => cm.CreateChara(false));
+		timer.execFromLoad.AddListener(() => cm.CreateChara(true));
+		// Nothing in the code calls Init for this timer (only a saved one starts in Load), so it starts here as the scene opens.
+		timer.Init(0);
 
 		// Dropped coins and lottery tickets fly to the top bar over everything.
 		Canvas coinCanvas = Node<Canvas>(null, "Canvas-coin");
 		coinCanvas.sortingOrder = 9;
-		Node<coinManager>(null, "coinManager").Set("rootCanvas", coinCanvas).Set("coinObj", Prefab("coin", () => Drop("coin", false))).Set("kujiObj", Prefab("kuji", () => Drop("kuji", true)));
+		Node<coinManager>(null, "coinManager").Set("rootCanvas", coinCanvas).Set("coinObj", Prefab("coin", () => CoinPrefab("coin", false))).Set("kujiObj", Prefab("kuji", () => CoinPrefab("kuji", true)));
 
 		// New characters and places slide in.
 		GameObject slide = Node(null, "Canvas-slideWindow", typeof(Canvas));
@@ -59,7 +68,7 @@ public static partial class MainScene
 		BuildBag();
 	}
 
-	static GameObject Drop(string name, bool ticket)
+	static GameObject CoinPrefab(string name, bool ticket)
 	{
 		GameObject g = Root(name, typeof(Image), typeof(CoinMove)).Box(0, 0, 30, 30);
 		g.GetComponent<Image>().raycastTarget = false;
@@ -68,34 +77,20 @@ public static partial class MainScene
 		return g;
 	}
 
-	// A window opened from a global icon: the canvas, its DocumentRoot behind a cover with a close button, and the view object beside it.
-	static GameObject Window(string name, int order, out GameObject doc)
+	// A window of the shop or bag: the canvas, its DocumentRoot on a cover that leaves the global icons free, and a close button.
+	static GameObject ShopBagWindow(string name, int order, out GameObject doc)
 	{
 		GameObject canvas = Node(null, name, typeof(Canvas));
 		canvas.GetComponent<Canvas>().sortingOrder = order;
 		doc = Node(canvas, "DocumentRoot");
-		Cover(canvas, "DocumentRoot/image_bg");
+		Cover(canvas, "DocumentRoot/image_bg").gameObject.Box(0, 60, 2000, 1200);
 		Btn(doc, "BUTTON_close", 300, 520, 100, 60);
 		return canvas;
 	}
 
-	// A list node template: one child per name, in order, each holding a Text (a leading '@' an Image, '#' a Button).
-	static GameObject ListNode(GameObject content, params string[] children)
-	{
-		GameObject node = Node(content, "node").Box(0, 0, 700, 64);
-		Img(node, "image_bg");
-		foreach (string c in children)
-		{
-			if (c[0] == '@') Img(node, c.Substring(1) + "/image");
-			else if (c[0] == '#') Btn(node, c.Substring(1), 260, 0, 140, 56);
-			else Txt(node, c + "/TEXT");
-		}
-		return node;
-	}
-
 	static void BuildItemShop()
 	{
-		shopCanvas = Window("Canvas-itemShop", 5, out GameObject doc);
+		GameObject shopCanvas = ShopBagWindow("Canvas-itemShop", 5, out GameObject doc);
 		var tabs = new Button[3];
 		string[] tabNames = { "FOOD", "TOOL", "SECRET" };
 		for (int i = 0; i < 3; i++)
@@ -143,12 +138,12 @@ public static partial class MainScene
 			return g;
 		});
 
-		bagRemoveCanvas = Window("Canvas-bagRemove", 7, out GameObject rdoc);
+		GameObject bagRemoveCanvas = ShopBagWindow("Canvas-bagRemove", 7, out GameObject rdoc);
 		var remove = Node(bagRemoveCanvas, "ViewObserver_BagRemove", typeof(MenuViewUtility), typeof(ViewObserver_BagRemove)).GetComponent<ViewObserver_BagRemove>()
 			.Set("itemImage", Img(rdoc, "image_item")).Set("itemNameText", Txt(rdoc, "TEXT_name")).Set("removButton", Btn(rdoc, "BUTTON_remove", 0, -150, 200, 70))
 			.Set("closeButton", rdoc.transform.Find("BUTTON_close").GetComponent<Button>());
 
-		bagPopupCanvas = Window("Canvas-bagPopup", 6, out GameObject pdoc);
+		GameObject bagPopupCanvas = ShopBagWindow("Canvas-bagPopup", 6, out GameObject pdoc);
 		GameObject pcontent = Node(pdoc, "ScrollView/Viewport/Content", typeof(VerticalLayoutGroup)).Box(0, 370, 700, 0);
 		// Children in BagPopupEquipButtonNodeNumber's order.
 		GameObject pnode = Node(pcontent, "node").Box(0, 0, 700, 64);
@@ -161,7 +156,7 @@ public static partial class MainScene
 			.Set("copyObj", pnode).Set("popupWidowInfoText", Txt(pdoc, "TEXT_info").gameObject.Box(0, 440, 600, 50).GetComponent<Text>())
 			.Set("nodeInfoList", new System.Collections.Generic.List<ViewObserver_BagPopup.NodeInfo>()).Set("closeButtonObj", pdoc.transform.Find("BUTTON_close").gameObject);
 
-		bagCanvas = Window("Canvas-bag", 5, out GameObject doc);
+		GameObject bagCanvas = ShopBagWindow("Canvas-bag", 5, out GameObject doc);
 		var slots = new ViewObserver_Bag.EquipButtonInfo[6];
 		string[] typeNames = { "たべもの", "たべもの", "どうぐ", "どうぐ", "ひみつ", "ひみつ" };
 		for (int i = 0; i < 6; i++)
@@ -192,5 +187,8 @@ public static partial class MainScene
 
 	static partial void WireVisitorsShopBag()
 	{
+		CharacterManager cm = Get<CharacterManager>();
+		cm.uncle = Get<Uncle_Aunt>()?.gameObject;
+		cm.openCheckCanvasObj = new[] { Get<ViewObserver_Information>()?.transform.parent.gameObject, Get<DayManager>()?.nightCanvas?.gameObject }.Where(g => g != null).ToArray();
 	}
 }
