@@ -79,6 +79,7 @@ public class Host
 		{
 			if (target != null)
 			{
+				ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IPointerEnterHandler>(target), data, ExecuteEvents.pointerEnterHandler);
 				ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IPointerDownHandler>(target), data, ExecuteEvents.pointerDownHandler);
 				clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
 			}
@@ -93,6 +94,8 @@ public class Host
 			{
 				ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IPointerUpHandler>(target), data, ExecuteEvents.pointerUpHandler);
 				if (clickHandler != null && clickHandler.activeInHierarchy) ExecuteEvents.Execute(clickHandler, data, ExecuteEvents.pointerClickHandler);
+				// A finger lifted from a touch screen leaves the object it was on.
+				ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IPointerExitHandler>(target), data, ExecuteEvents.pointerExitHandler);
 			}
 			if (col != null && col)
 			{

@@ -155,7 +155,10 @@ namespace UnityEngine
 		{
 			if (type == typeof(RectTransform) && !(g.transform is RectTransform)) { ReplaceTransform(g); return g.transform; }
 			if (typeof(Transform).IsAssignableFrom(type)) return g.transform;
+			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type t in req.types) if (g.GetComponent(t) == null) AddComponent(g, t);
 			var c = (Component)Activator.CreateInstance(type, true);
+			FillSerialized(c, 0);
 			c.gameObject = g;
 			g.components.Add(c);
 			if (c is MonoBehaviour mb)
@@ -396,6 +399,21 @@ namespace UnityEngine
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsGenericType || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
 			return IsStub(t) || t.IsDefined(typeof(SerializableAttribute), false);
+		}
+
+		// As Unity's serializer does for a new component: no serialized field of the game's stays null but references to objects.
+		static void FillSerialized(object o, int depth)
+		{
+			if (depth > 6 || IsStub(o.GetType())) return;
+			foreach (FieldInfo f in Fields(o.GetType(), typeof(Component)))
+			{
+				if (IsStub(f.DeclaringType) || !Serialized(f) || f.GetValue(o) != null) continue;
+				Type t = f.FieldType;
+				if (t == typeof(string)) f.SetValue(o, "");
+				else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+				else if (typeof(Object).IsAssignableFrom(t) || t.IsAbstract) continue;
+				else if (t.IsClass) { object v = Activator.CreateInstance(t, true); f.SetValue(o, v); FillSerialized(v, depth + 1); }
+			}
 		}
 
 		static void CopyFields(Component from, Component to, Dictionary<object, object> map)
