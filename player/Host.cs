@@ -134,6 +134,8 @@ public class Host
 	static string Describe(GameObject g)
 	{
 		var sb = new StringBuilder(g.name);
+		float angle = g.transform.localEulerAngles.z;
+		if (Math.Abs(angle) > 0.5f && Math.Abs(angle - 360f) > 0.5f) sb.Append(" (turned " + angle.ToString("0", CultureInfo.InvariantCulture) + "°)");
 		foreach (Component c in g.GetComponents<Component>())
 		{
 			if (c is Text t && t.enabled && t.text != "") sb.Append(" \"" + t.text.Replace("\n", "\\n") + "\"");

@@ -934,6 +934,13 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
         }
     }
 
+    public void OdekakeFinish()
+    {
+        isOutMago = false;
+        odekakeResultWait = true;
+        UniqueObject<DayManager>.instance.SetNeedleImage();
+    }
+
     public void OpenAllOmoide()
     {
         

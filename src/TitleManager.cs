@@ -75,6 +75,7 @@ public class TitleManager : MonoBehaviour
     {
       isFading = false;
       logoWait = 0;
+      _aTTDialogCanvas.SetActive(true);
     }
 
     fromEnding = false;

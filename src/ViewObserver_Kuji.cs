@@ -45,6 +45,7 @@ public class ViewObserver_Kuji : MonoBehaviour
 		}
 		initBgStickPos = bgStick.transform.position;
 
+		if (boxGachaScript.box.Count > 0) return;
 		boxGachaScript.Init();
 		for (int i = 0; i < prizeRate.Length; i++)
 		{
@@ -53,7 +54,6 @@ public class ViewObserver_Kuji : MonoBehaviour
 				boxGachaScript.AddBox(i);
 			}
 		}
-		boxGachaScript.Load();
 	}
 
 	// Use this for initialization

@@ -99,7 +99,7 @@ public class ViewObserver_Map : MonoBehaviour
         magoMapID = 0;
         if (OdekakeManager.instance.isOut())
         {
-            magoMapID = PlaceManager.instance.GetPlaceID(PlaceManager.instance.GetName(OdekakeManager.instance.GetNextPlace()));
+            magoMapID = PlaceManager.instance.GetPlaceID(PlaceManager.instance.GetName(OdekakeManager.instance.GetNextPlace()), true);
         }
 
         if (magoMapID != magoMapIDPrev)
@@ -224,7 +224,7 @@ public class ViewObserver_Map : MonoBehaviour
     {
         for (int i = 0; i < addNewPlaseList.Count; i++)
         {
-            int iconIndex = PlaceManager.instance.GetPlaceID(PlaceManager.instance.GetName(addNewPlaseList[i]));
+            int iconIndex = PlaceManager.instance.GetPlaceID(PlaceManager.instance.GetName(addNewPlaseList[i]), true);
             int index = i;
             iconImage[iconIndex].gameObject.SetActive(true);
             iconBgImage[iconIndex].gameObject.SetActive(true);

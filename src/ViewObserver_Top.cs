@@ -14,4 +14,16 @@ public class ViewObserver_Top : MonoBehaviour
 		lotteryTicketText.text = GameManager.instance.nowLotteryTicket.ToString();
 		magicalClockText.text = VIPManager.instance.isVip ? "∞" : GameManager.instance.nowMagicClock.ToString();
 	}
+
+	// Pressing the clock count uses one: DayManager turns the clock back a day (StartMagicalClock) and the next dawn rings the clock.
+	public void UseMagicalClock()
+	{
+		if (GameManager.instance.nowMagicClock <= 0 && !VIPManager.instance.isVip)
+		{
+			return;
+		}
+		GameManager.instance.magicalClockSound.AddListener(GameManager.instance.SetMagicalClockSound);
+		GameManager.instance.UseMagicalClock();
+		DayManager.instance.isBackDate = true;
+	}
 }

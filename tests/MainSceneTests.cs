@@ -1,4 +1,5 @@
 // Scene "main", the core: start and resume (M1), the day clock and the night (M2), the back key to the title (M13).
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -84,8 +85,15 @@ public class MainSceneTests
 		p.Wait(1);
 		Assert.True(DayManager.instance.GetIsNightEvent());
 		Assert.NotNull(Play.Find("Canvas-nightEvent/ViewObserver_NightEvent/SECTION_clock"));
-		p.Wait(12);
+		for (int i = 0; i < 40 && Play.Find("SECTION_dawnText") == null; i++)
+		{
+			string close = new[] { "Canvas-story", "Canvas-memory", "Canvas-itemPopup" }.Select(c => c + "/DocumentRoot/BUTTON_close").FirstOrDefault(b => Play.Find(b) != null);
+			if (close != null) p.Click(close);
+			else p.host.Tap();
+			p.Wait(1);
+		}
 		Assert.NotNull(Play.Find("SECTION_dawnText"));
+		p.Wait(1.5f);
 		Assert.Equal("8/2", DayManager.instance.dayText.text);
 		p.host.Tap();
 		p.Wait(1);

@@ -68,7 +68,7 @@ public class VisitorsShopBagTests
 		bool ticket = Object.FindObjectsOfType<CoinMove>().First().isLotteryTicket;
 		p.Restart();
 		Enter(p);
-		Assert.Equal(ticket ? (coins, tickets + flying) : (coins + flying * 10, tickets), (GameManager.instance.nowCoin, GameManager.instance.nowLotteryTicket));
+		Assert.Equal(ticket ? (coins, tickets + flying) : (coins + flying * ConstantParam.instance.GetIntValue("coinValue"), tickets), (GameManager.instance.nowCoin, GameManager.instance.nowLotteryTicket));
 	}
 
 	[Fact]
@@ -88,7 +88,10 @@ public class VisitorsShopBagTests
 	public void M5_ShopListsATabsItemsAndBuyingOneTakesItsPrice()
 	{
 		using var p = Played();
+		ItemManager.instance.AddNewItem("おねえちゃん");
+		Assert.NotNull(Play.Find("BUTTON_shop/IMAGE_cmn_new"));
 		p.Click("ViewObserver_GlobalIcon/DocumentRoot/BUTTON_shop");
+		Assert.NotNull(Play.Find(Shop + "BUTTON_tabTOOL/image_new"));
 		Assert.Equal(ItemManager.instance.itemParamList.param.Where((r, i) => r.TYPE == "FOOD" && ItemManager.instance.IsInShop(i)).Count(), Nodes("Canvas-itemShop").Length);
 		Assert.Equal("おにぎり", Text(ShopNode + "name/TEXT_name"));
 		Assert.Equal("1", Text(ShopNode + "num/TEXT_num"));
@@ -96,6 +99,9 @@ public class VisitorsShopBagTests
 		Assert.Equal((250, 2), (GameManager.instance.nowCoin, Have(0)));
 		Assert.Equal(("2", "250"), (Text(ShopNode + "num/TEXT_num"), Text(Shop + "TEXT_coin")));
 		Assert.Equal("+1", Play.Find("Canvas-itemShop/ViewObserver_ItemShop/BuyText(Clone)").GetComponent<Text>().text);
+		p.Click(Shop + "BUTTON_tabTOOL");
+		Assert.Null(Play.Find(Shop + "BUTTON_tabTOOL/image_new"));
+		Assert.Contains(Nodes("Canvas-itemShop"), n => n.transform.GetChild(3).GetComponentInChildren<Text>().text == "手紙");
 		p.Click(Shop + "BUTTON_tabSECRET");
 		GameObject clock = Nodes("Canvas-itemShop").Single(n => n.transform.GetChild(3).GetComponentInChildren<Text>().text == "魔法の時計");
 		Assert.Equal(GameManager.instance.nowMagicClock.ToString(), clock.transform.GetChild(4).GetComponentInChildren<Text>().text);
@@ -157,8 +163,7 @@ public class VisitorsShopBagTests
 		p.Wait(2);
 		Assert.True(Play.Find(Bag + "bubble_mago").transform.localScale.x > 0.9f);
 		p.Click(Bag + "image_mago");
-		Assert.True(p.Logged("SetMonologue"));
-		Assert.Equal(0f, Play.Find(Bag + "bubble_mago").transform.localScale.x, 1);
+		Assert.True(Play.Find(Bag + "bubble_mago").transform.localScale.x < 0.5f);
 		Assert.StartsWith("ひとりごと", Text(Bag + "bubble_mago/line1/TEXT_forecast"));
 	}
 

@@ -21,8 +21,7 @@ public static partial class MainScene
 		Node(null, "SpriteManager", typeof(SpriteManager));
 		Node(null, "RandomEntry", typeof(RandomEntry));
 		Node<TemplateFontReference>(null, "TemplateFontReference").Set("serializedTemplateFont", Asset<TemplateFontParameter>("TemplateFontParameter"));
-		Node(null, "Canvas-BG", typeof(Canvas));
-		Img(Node(null, "Canvas-BG"), "IMAGE_bg", "main_bg").gameObject.AddComponent<BgManager>();
+		Img(Node(null, "Canvas-BG", typeof(Canvas)), "IMAGE_bg", "main_bg").gameObject.AddComponent<BgManager>();
 
 		// The top bar: coins, tickets, magical clocks, and the day clock (DayManager).
 		GameObject top = Node(null, "Canvas-top", typeof(Canvas));
@@ -66,8 +65,6 @@ public static partial class MainScene
 			glob.textList[i] = Txt(b.gameObject, "TEXT_name", iconTexts[i]).gameObject.Box(0, 30, 0, 0);
 			glob.iconList[i].refIcon = b;
 		}
-		Button option = glob.iconList[4].refIcon;
-		option.onClick.AddListener(() => glob.iconList[4].activateCanvas = Get<OptionViewObserver>()?.GetComponentInParent<Canvas>(true));
 		glob.Set("pressedImage", Asset<Sprite>("globalIcon_back"))
 			.Set("collectionNew", Img(glob.iconList[0].refIcon.gameObject, "IMAGE_cmn_new", "cmn_new")).Set("shopNew", Img(glob.iconList[1].refIcon.gameObject, "IMAGE_cmn_new", "cmn_new"))
 			.Set("mapNew", Img(glob.iconList[2].refIcon.gameObject, "IMAGE_cmn_new", "cmn_new")).Set("characterNew", Img(glob.iconList[3].refIcon.gameObject, "IMAGE_cmn_new", "cmn_new"));
@@ -96,20 +93,17 @@ public static partial class MainScene
 		gm.boxGachaScript = Get<BoxGacha>();
 
 		DayManager day = Get<DayManager>();
-		day.informationCanvasObj = Get<ViewObserver_Information>()?.transform.parent.gameObject;
-		day.tutorialManagerObj = Get<TutorialManager>()?.gameObject;
-		ViewObserver_NightEvent night = Get<ViewObserver_NightEvent>();
-		night.storyScript = Get<StoryManager>()?.storyScript ?? Get<ViewObserver_Story>();
-		OdekakeResultManager result = Get<OdekakeResultManager>();
-		if (result != null) result.nightEventScript = night;
-		TutorialManager tutorial = Get<TutorialManager>();
-		if (tutorial != null) tutorial.globalScript = gm.globalViewScript;
+		day.informationCanvasObj = Get<ViewObserver_Information>().transform.parent.gameObject;
+		day.tutorialManagerObj = Get<TutorialManager>().gameObject;
+		day.nightEventScript.storyScript = Get<StoryManager>().storyScript;
+		Get<OdekakeResultManager>().nightEventScript = day.nightEventScript;
+		Get<TutorialManager>().globalScript = gm.globalViewScript;
 
 		GlobalViewObserver glob = gm.globalViewScript;
-		Component[] views = { Get<ViewObserver_Bag>(), Get<ViewObserver_ItemShop>(), Get<ViewObserver_Map>(), Get<ViewObserver_Character>() };
-		for (int i = 0; i < views.Length; i++) glob.iconList[i].activateCanvas = glob.checkCanvasList[i] = views[i]?.GetComponentInParent<Canvas>(true);
+		Component[] views = { Get<ViewObserver_Bag>(), Get<ViewObserver_ItemShop>(), Get<ViewObserver_Map>(), Get<ViewObserver_Character>(), Get<OptionViewObserver>() };
+		for (int i = 0; i < views.Length; i++) glob.iconList[i].activateCanvas = glob.checkCanvasList[i] = views[i].GetComponentInParent<Canvas>(true);
 
 		PlaceManager place = Get<PlaceManager>();
-		if (place != null) place.placeOdekakeEventCount = new int[(place.workParamList ?? Asset<Entity_PlaceParam>("Entity_PlaceParam")).param.Count];
+		place.placeOdekakeEventCount = new int[place.workParamList.param.Count];
 	}
 }

@@ -6,7 +6,7 @@ using static Build;
 
 public static partial class MainScene
 {
-	static GameObject Window(string name, int order)
+	static GameObject KujiWindow(string name, int order)
 	{
 		GameObject canvas = Node(null, name, typeof(Canvas));
 		canvas.GetComponent<Canvas>().sortingOrder = order;
@@ -16,17 +16,17 @@ public static partial class MainScene
 
 	static partial void BuildKuji()
 	{
-		GameObject help = Window("Canvas-kujiHelp", 8);
+		GameObject help = KujiWindow("Canvas-kujiHelp", 8);
 		Img(help, "DocumentRoot/image_help", "kuji_help");
 		Btn(help, "DocumentRoot/BUTTON_close", 0, -500).onClick.AddListener(() => help.SetActive(false));
 		help.Hide();
 
-		GameObject obtainCanvas = Window("Canvas-kujiObtain", 7);
+		GameObject obtainCanvas = KujiWindow("Canvas-kujiObtain", 7);
 		GameObject obtainRoot = Node(obtainCanvas, "DocumentRoot");
 		var obtain = obtainRoot.AddComponent<ViewObserver_KujiObtain>().Set("nameText", Txt(obtainRoot, "TEXT_name")).Set("itemImage", Img(obtainRoot, "image_item"));
 		obtainCanvas.Hide();
 
-		GameObject popupCanvas = Window("Canvas-kujiPopup", 6);
+		GameObject popupCanvas = KujiWindow("Canvas-kujiPopup", 6);
 		GameObject popupRoot = Node(popupCanvas, "DocumentRoot", typeof(MenuViewUtility));
 		Txt(popupRoot, "TEXT_comment");
 		Img(popupRoot, "image_rank1", "kuji_rank1");
@@ -41,7 +41,7 @@ public static partial class MainScene
 		Img(node, "image_frame");
 		Btn(node, "BUTTON_select", 320, 0, 120, 80);
 		node.Hide();
-		var popup = popupRoot.AddComponent<ViewObserver_KujiPopup>().Set("copyObj", node).Set("nodeInfoList", new System.Collections.Generic.List<ViewObserver_KujiPopup.NodeInfo>())
+		var popup = popupRoot.AddComponent<ViewObserver_KujiPopup>().Set("copyObj", node)
 			.Set("kujiObtainScript", obtain).Set("commentText", popupRoot.transform.Find("TEXT_comment").GetComponent<Text>())
 			.Set("rank1ImageObj", popupRoot.transform.Find("image_rank1").gameObject).Set("rank2345ImageObj", popupRoot.transform.Find("image_rank2345").gameObject);
 		obtain.Set("kujiPopupScript", popup);
@@ -50,7 +50,7 @@ public static partial class MainScene
 		GameObject confetti = Prefab("Confetti", () => Root("Confetti", typeof(SpriteRenderer), typeof(Confetti))
 			.GetComponent<Confetti>().Set("colorSprite", new[] { "red", "yellow", "blue", "green" }.Select(c => Asset<Sprite>("confetti_" + c)).ToArray()).gameObject);
 
-		GameObject kujiCanvas = Window("Canvas-kuji", 5);
+		GameObject kujiCanvas = KujiWindow("Canvas-kuji", 5);
 		GameObject root = Node(kujiCanvas, "DocumentRoot", typeof(MenuViewUtility));
 		GameObject[] stick = new GameObject[5], color = new GameObject[5], afterStick = new GameObject[5], afterColor = new GameObject[5];
 		Button[] select = new Button[5];
@@ -83,17 +83,17 @@ public static partial class MainScene
 
 		Node<KujiManager>(null, "KujiManager").Set("kujiPrizeParamList", Asset<Entity_KujiPrizeParam>("Entity_KujiPrizeParam")).Set("kujiScript", kuji);
 
-		GameObject comment = Prefab("UncleComment", () =>
-		{
-			GameObject g = Root("UncleComment", typeof(Image), typeof(CharaComment));
-			Txt(g, "text");
-			return g;
-		});
 		GameObject uncle = Node(null, "Uncle_Aunt", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(SpriteAnimation)).Box(280, 420, 0, 0);
 		uncle.GetComponent<BoxCollider2D>().size = new Vector2(100, 140);
 		Button commentButton = Btn(uncle, "SECTION_comment/BUTTON_comment", 0, 1, 180, 50);
 		uncle.transform.Find("SECTION_comment").localPosition = new Vector3(0, 110, 0);
-		uncle.AddComponent<Uncle_Aunt>().Set("commentPrefab", comment).Set("kujiScript", kuji).Set("commentButton", commentButton)
+		uncle.AddComponent<Uncle_Aunt>().Set("kujiScript", kuji).Set("commentButton", commentButton)
 			.Set("commentSprite", Asset<Sprite>("comment_uncle")).Set("text", Txt(commentButton.gameObject, "TEXT_comment"));
+	}
+
+	// The stall's comment is the visitors' comment prefab with the stall's own picture.
+	static partial void WireKuji()
+	{
+		Get<Uncle_Aunt>().commentPrefab = Get<CharacterManager>().createCharaPrefab.GetComponent<Chara>().commentPrefab;
 	}
 }

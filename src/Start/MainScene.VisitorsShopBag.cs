@@ -1,4 +1,5 @@
 // The game's start code, scene "main": the visitors at the shop, the coins, the item shop and the bag, with their prefabs.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -7,7 +8,7 @@ using static Build;
 
 public static partial class MainScene
 {
-		static partial void BuildVisitorsShopBag()
+	static partial void BuildVisitorsShopBag()
 	{
 		// The shop front: twelve points where visitors stand (two rows), the boy, and the root the visitors and their comments go under.
 		GameObject bg = Node(null, "Canvas-BG_Char", typeof(Canvas));
@@ -124,7 +125,7 @@ public static partial class MainScene
 		Node(shopCanvas, "ViewObserver_ItemShop", typeof(MenuViewUtility), typeof(ViewObserver_ItemShop)).GetComponent<ViewObserver_ItemShop>()
 			.Set("alphaEffectMaterial", Asset<Material>("alphaEffect")).Set("nowCoinText", Txt(doc, "TEXT_coin").gameObject.Box(-200, 520, 200, 50).GetComponent<Text>())
 			.Set("tabButton", tabs).Set("selectedImage", Asset<Sprite>("tab_selected")).Set("unselectedImage", Asset<Sprite>("tab_unselected"))
-			.Set("scrollRect", Node<ScrollRect>(doc, "ScrollView")).Set("nodeInfoList", new System.Collections.Generic.List<ViewObserver_ItemShop.NodeInfo>())
+			.Set("scrollRect", Node<ScrollRect>(doc, "ScrollView")).Set("nodeInfoList", new List<ViewObserver_ItemShop.NodeInfo>())
 			.Set("copyObj", node).Set("buyTextPrefab", buyText).Set("newObjList", news);
 		shopCanvas.Hide();
 	}
@@ -154,7 +155,7 @@ public static partial class MainScene
 		Img(pnode, "item/image_item");
 		var popup = Node(bagPopupCanvas, "ViewObserver_BagPopup", typeof(MenuViewUtility), typeof(ViewObserver_BagPopup)).GetComponent<ViewObserver_BagPopup>()
 			.Set("copyObj", pnode).Set("popupWidowInfoText", Txt(pdoc, "TEXT_info").gameObject.Box(0, 440, 600, 50).GetComponent<Text>())
-			.Set("nodeInfoList", new System.Collections.Generic.List<ViewObserver_BagPopup.NodeInfo>()).Set("closeButtonObj", pdoc.transform.Find("BUTTON_close").gameObject);
+			.Set("nodeInfoList", new List<ViewObserver_BagPopup.NodeInfo>()).Set("closeButtonObj", pdoc.transform.Find("BUTTON_close").gameObject);
 
 		GameObject bagCanvas = ShopBagWindow("Canvas-bag", 5, out GameObject doc);
 		var slots = new ViewObserver_Bag.EquipButtonInfo[6];
