@@ -107,9 +107,17 @@ public class Host
 		Frame();
 	}
 
+	// PATH#n is the n-th (from 1) of the active objects at PATH, for lists of nodes with one name.
+	public static GameObject Find(string path)
+	{
+		int hash = path.LastIndexOf('#');
+		if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out int n)) return GameObject.Find(path);
+		return Engine.FindAll(path.Substring(0, hash)).Skip(n - 1).FirstOrDefault();
+	}
+
 	public bool Click(string path)
 	{
-		GameObject g = GameObject.Find(path);
+		GameObject g = Find(path);
 		if (g == null) { Engine.Print("no active object at " + path); return false; }
 		Press(Center(g), g, 0);
 		return true;
@@ -165,7 +173,7 @@ public class Host
 	{
 		var sb = new StringBuilder();
 		if (path == null) foreach (GameObject r in Engine.Roots()) Tree(r, 0, sb);
-		else { GameObject g = GameObject.Find(path); if (g == null) return "no active object at " + path; Tree(g, 0, sb); }
+		else { GameObject g = Find(path); if (g == null) return "no active object at " + path; Tree(g, 0, sb); }
 		sb.Append("BGM: " + (Bgm() == "" ? "none" : Bgm()));
 		return sb.ToString();
 	}

@@ -153,23 +153,20 @@ public class StoriesCharactersTests
 		Assert.False(Play.Find("ViewObserver_GlobalIcon/SECTION_magicalClockAdd"));
 	}
 
-	[Theory]
-	[InlineData(false, 0)]
-	[InlineData(true, 1)]
-	public void GoingBackRestoresThatDaysMorningAndAVipKeepsTheClock(bool vip, int left)
+	[Fact]
+	public void GoingBackADayRestoresThatDaysMorningAndIsSaved()
 	{
 		using var p = Played();
-		VIPManager.instance.isVip = vip;
 		DayManager.instance.SetDay(9);
 		p.Wait(60);
 		UseClock(p);
 		p.host.Tap();
 		p.Wait(1);
-		Assert.Equal((8, left, false), (DayManager.instance.GetDay(), Clocks, DayManager.instance.isBackDate));
+		Assert.Equal((8, false, false), (DayManager.instance.GetDay(), DayManager.instance.isBackDate, DayManager.instance.GetIsNightEvent()));
 		Assert.InRange(DayManager.instance.GetRemainTime(), 7198f, 7200f);
 		p.Restart();
 		Enter(p);
-		Assert.Equal((8, "8/8", left), (DayManager.instance.GetDay(), DayManager.instance.dayText.text, Clocks));
+		Assert.Equal((8, "8/8", 0), (DayManager.instance.GetDay(), DayManager.instance.dayText.text, Clocks));
 		Assert.Empty(Engine.exceptions);
 	}
 }

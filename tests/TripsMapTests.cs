@@ -9,7 +9,7 @@ using Xunit;
 public class TripsMapTests
 {
 	const string Bag = "Canvas-bag/DocumentRoot/", Popup = "Canvas-mapPopup/DocumentRoot/", Map = "Canvas-map/DocumentRoot/SECTION_place/";
-	const int School = 24, Speed = 11, Insect = 8, Sister = 15;
+	const int School = 24, Bicycle = 11, Skates = 38, Insect = 8, Sister = 15;
 
 	static void Enter(Play p)
 	{
@@ -192,7 +192,7 @@ public class TripsMapTests
 		foreach (int n in new[] { 1, 2 })
 		{
 			using var p = Played();
-			Pack(p, Enumerable.Range(2, n).Select(s => (s, Speed)).ToArray());
+			Pack(p, new[] { (2, Bicycle), (3, Skates) }.Take(n).ToArray());
 			GoOut(p);
 			int minutes = OdekakeManager.instance.placeList.Sum(PlaceManager.instance.GetPlaceTime);
 			Assert.Equal(minutes / (n == 1 ? 2 : 4) * 60, OdekakeManager.instance.execManagerScript.nowParam.duration);

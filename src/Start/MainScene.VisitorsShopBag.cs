@@ -190,6 +190,8 @@ public static partial class MainScene
 	{
 		CharacterManager cm = Get<CharacterManager>();
 		cm.uncle = Get<Uncle_Aunt>()?.gameObject;
-		cm.openCheckCanvasObj = new[] { Get<ViewObserver_Information>()?.transform.parent.gameObject, Get<DayManager>()?.nightCanvas?.gameObject }.Where(g => g != null).ToArray();
+		// Windows that no menu count covers: visitors under them take no taps (OnMouseOver passes through the UI).
+		cm.openCheckCanvasObj = new[] { Get<ViewObserver_Information>()?.transform.parent.gameObject, Get<DayManager>()?.nightCanvas?.gameObject,
+			Get<ViewObserver_Story>()?.transform.parent.gameObject, Get<OptionViewObserver>()?.GetComponentInParent<Canvas>(true).gameObject }.Where(g => g != null).ToArray();
 	}
 }

@@ -243,7 +243,10 @@ namespace UnityEngine
 		internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive) =>
 			AllObjects().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents(type));
 
-		internal static GameObject FindGameObject(string path)
+		internal static GameObject FindGameObject(string path) => FindAll(path).FirstOrDefault();
+
+		// Every active object at a '/'-path, in hierarchy order: GameObject.Find gives the first.
+		public static IEnumerable<GameObject> FindAll(string path)
 		{
 			bool rootOnly = path.StartsWith("/");
 			string[] parts = path.Trim('/').Split('/');
@@ -252,9 +255,8 @@ namespace UnityEngine
 				if (!g.activeInHierarchy || g.name != parts[parts.Length - 1]) continue;
 				Transform t = g.transform; bool ok = true;
 				for (int i = parts.Length - 2; i >= 0 && ok; i--) { t = t.parentValue; ok = t != null && t.gameObject.name == parts[i]; }
-				if (ok && (!rootOnly || t.parentValue == null)) return g;
+				if (ok && (!rootOnly || t.parentValue == null)) yield return g;
 			}
-			return null;
 		}
 
 		internal static void DontDestroyOnLoad(Object target)
