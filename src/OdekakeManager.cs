@@ -1316,6 +1316,7 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
 
 
             OdekakeLoad();
+            UniqueObject<CharacterManager>.instance.SetMago();
         }
         else
         {

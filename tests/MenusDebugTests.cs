@@ -69,6 +69,7 @@ public class MenusDebugTests
 			p.Wait(1);
 			p.host.Tap();
 		}
+		p.Wait(1);
 		Assert.True(Shows("help6"));
 		p.Wait(3);
 		Assert.True(help == null);
@@ -154,13 +155,15 @@ public class MenusDebugTests
 		Entry(p, "一日の終わり頃にスキップ");
 		p.Wait(1);
 		Assert.NotNull(Play.Find("Canvas-nightEvent"));
+		p.Click(Dbg + "BUTTON_debug");
 		for (int i = 0; i < 30 && DayManager.instance.GetDay() == 1; i++)
 		{
-			if (Play.Find("Canvas-story/DocumentRoot/BUTTON_close")) p.Click("Canvas-story/DocumentRoot/BUTTON_close");
-			else p.Click("Canvas-nightEvent/ViewObserver_NightEvent/IMAGE_blackOut");
+			string close = new[] { "Canvas-story", "Canvas-memory", "Canvas-itemPopup" }.Select(c => c + "/DocumentRoot/BUTTON_close").FirstOrDefault(c => Play.Find(c));
+			if (close != null) p.Click(close); else p.host.Tap();
 			p.Wait(2);
 		}
 		Assert.Equal("8/2", Text("Canvas-top/DocumentRoot/SECTION_clock/TEXT_day"));
+		p.Click(Dbg + "BUTTON_debug");
 		Entry(p, "昨日の朝に戻る");
 		Assert.Equal("8/1", Text("Canvas-top/DocumentRoot/SECTION_clock/TEXT_day"));
 		p.Wait(20);

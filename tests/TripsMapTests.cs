@@ -9,7 +9,7 @@ using Xunit;
 public class TripsMapTests
 {
 	const string Bag = "Canvas-bag/DocumentRoot/", Popup = "Canvas-mapPopup/DocumentRoot/", Map = "Canvas-map/DocumentRoot/SECTION_place/";
-	const int School = 24, Bicycle = 11, Skates = 38, Insect = 8, Sister = 15;
+	const int School = 24, Home = 22, Bicycle = 11, Skates = 38, Insect = 8, Sister = 15, Lunch = 2;
 
 	static void Enter(Play p)
 	{
@@ -31,7 +31,7 @@ public class TripsMapTests
 
 	static bool Shown(string path) => Play.Find(path) != null;
 	static string Text(string path) => Play.Find(path).GetComponent<Text>().text;
-	static int School1 => PlaceManager.instance.GetPlaceID("学校の裏山");
+	static string[] Places => OdekakeManager.instance.odekakeEventList.Select(e => OdekakeManager.instance.odekakeEventParamList.param[e].PLACE).ToArray();
 
 	// Packs the bag through its window: slot 0 gets the first food, the other slots the given items (bought or won before).
 	static void Pack(Play p, params (int slot, int item)[] items)
@@ -80,25 +80,34 @@ public class TripsMapTests
 	public void M7_APackedBagSendsTheBoyOutAndHisResultChainIsKept()
 	{
 		using var p = Played();
-		Pack(p, (2, Sister), (4, School), (5, School));
-		Assert.Equal(new[] { 0, -1, Sister, -1, School, School }, BagManager.instance.bagItemList.Select(b => b.id));
+		// Day 3, with the first stories at home and Don's first read: grandma's second story is left at home (a lunch box), the hill's left give a collection.
+		DayManager.instance.SetDay(3);
+		foreach (string c in new[] { "おばあちゃん", "父さん", "おばちゃん", "ドン" })
+			StoryManager.instance.OnIsGet(CharacterManager.instance.GetCharaId(c), StoryManager.instance.GetStoryIndexFromID(CharacterManager.instance.GetCharaId(c), 1));
+		Pack(p, (2, Sister), (4, School), (5, Home));
+		Assert.Equal(new[] { 0, -1, Sister, -1, School, Home }, BagManager.instance.bagItemList.Select(b => b.id));
 		GoOut(p);
 		Assert.All(BagManager.instance.bagItemList, b => Assert.Equal(-1, b.id));
-		Assert.Equal(School1, OdekakeManager.instance.placeList[0]);
-		int coins = GameManager.instance.nowCoin;
+		Assert.Equal(new[] { "学校の裏山", "家" }, Places.Take(2));
+		int coins = GameManager.instance.nowCoin, lunch = ItemManager.instance.GetItemNumberFromID(Lunch);
 		ComeBack(p);
 		Assert.True(Shown("Canvas-BG_Char/Mago"));
 		HashSet<string> seen = Result(p);
-		Assert.Subset(seen, new HashSet<string> { "Canvas-informationMemory", "Canvas-memory", "Canvas-story", "Canvas-slideCollection", "Canvas-reward", "Canvas-putBackItem" });
+		Assert.Subset(seen, new HashSet<string> { "Canvas-informationMemory", "Canvas-memory", "Canvas-story", "Canvas-slideCollection", "Canvas-itemPopup", "Canvas-reward", "Canvas-putBackItem" });
+		Assert.Equal(lunch + 1, ItemManager.instance.GetItemNumberFromID(Lunch));
 		Assert.True(GameManager.instance.nowCoin > coins);
 		Assert.Equal(GameManager.instance.nowCoin.ToString(), Text("Canvas-top/DocumentRoot/SECTION_coin/TEXT_num"));
 		Assert.Equal(1, ItemManager.instance.GetItemNumberFromID(Sister));
 		Assert.Empty(Engine.exceptions);
+		int[] collections = CollectionManager.instance.collectionCount.ToArray(), events = OdekakeManager.instance.odekakeEventList.ToArray();
+		var stories = OdekakeManager.instance.storyEventParam.Where(s => s != null).Select(s => (s.CHARA, s.STORY_ID)).ToArray();
 		p.Restart();
 		Enter(p);
-		Assert.True(CollectionManager.instance.HasCollection(9));
-		Assert.True(OdekakeManager.instance.isView[11]);
-		Assert.True(StoryManager.instance.IsGet("カッちゃん", 1));
+		Assert.Equal(collections, CollectionManager.instance.collectionCount);
+		Assert.Contains(1, collections);
+		Assert.All(events, e => Assert.True(OdekakeManager.instance.isView[e]));
+		Assert.All(stories, s => Assert.True(StoryManager.instance.IsGet(s.CHARA, s.STORY_ID)));
+		Assert.Contains(("おばあちゃん", 2), stories);
 		Assert.False(OdekakeManager.instance.isOut());
 	}
 
@@ -117,6 +126,7 @@ public class TripsMapTests
 		ComeBack(p);
 		Result(p);
 		p.Click("ViewObserver_GlobalIcon/DocumentRoot/BUTTON_map");
+		for (int i = 0; i < 5 && Shown("Canvas-slideLand"); i++) { p.host.Tap(); p.Wait(3); }
 		Assert.True(Shown(Map + "place00/image_mago"));
 		p.Click(Map + "place02/image_icon");
 		Assert.Equal(("学校の裏山", "学校の裏山の説明。", "1/8", "学校の裏山の思い出1"), (Text(Popup + "TEXT_placeName"), Text(Popup + "TEXT_description"), Text(Popup + "TEXT_page"), Text(Popup + "TEXT_memoryName")));
@@ -182,7 +192,7 @@ public class TripsMapTests
 		using var p = Played();
 		Pack(p, (2, Insect), (4, School), (5, School));
 		GoOut(p);
-		Assert.Equal(new[] { School1, School1 }, OdekakeManager.instance.placeList.Take(2));
+		Assert.Equal(new[] { "学校の裏山", "学校の裏山" }, Places.Take(2));
 		Assert.Equal(new[] { 11, 14 }, OdekakeManager.instance.odekakeEventList.Take(2));
 	}
 

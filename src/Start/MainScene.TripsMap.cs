@@ -22,7 +22,6 @@ public static partial class MainScene
 
 	static T View<T>(GameObject doc) where T : Component => doc.GetComponent<T>();
 
-
 	static partial void BuildTripsMap()
 	{
 		Entity_PlaceParam places = Asset<Entity_PlaceParam>("Entity_PlaceParam");
