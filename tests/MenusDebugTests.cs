@@ -36,13 +36,13 @@ public class MenusDebugTests
 		p.Click(Dbg + "BUTTON_debug");
 	}
 
-	// The list's nodes are clones of one name: the one to press gets a name of its own so that its path is unique.
+	// The list's nodes are clones of one name: the entry is pressed as the n-th of them.
 	static void Entry(Play p, string label)
 	{
-		GameObject node = Object.FindObjectsOfType<debugFunctionViewObserver>().Single(d => d.refDescriptionText.text == label).gameObject;
-		node.name = "pressed";
-		p.Click(Dbg + "ScrollView/Viewport/Content/pressed/BUTTON_execute");
-		node.name = "debug-node(Clone)";
+		const string buttons = Dbg + "ScrollView/Viewport/Content/debug-node(Clone)/BUTTON_execute";
+		int n = Engine.FindAll(buttons).ToList().FindIndex(b => b.transform.parent.GetComponent<debugFunctionViewObserver>().refDescriptionText.text == label) + 1;
+		Assert.True(n > 0, label);
+		p.Click(buttons + "#" + n);
 	}
 
 	static string Text(string path) => Play.Find(path).GetComponent<Text>().text;

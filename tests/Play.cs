@@ -31,7 +31,7 @@ public sealed class Play : IDisposable
 
 	public void Click(string path) => Assert.True(host.Click(path), "no active object at " + path);
 	public void Wait(float seconds) => host.Wait(seconds);
-	public static GameObject Find(string path) => GameObject.Find(path);
+	public static GameObject Find(string path) => Host.Find(path);
 	public static T Get<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>(true);
 	public bool Logged(string text) => Engine.log.Any(l => l.Contains(text));
 

@@ -35,8 +35,8 @@ public static class Prefabs
 	static GameObject Help()
 	{
 		GameObject g = Root("help", typeof(HelpManager));
-		for (int i = 0; i < 5; i++) Img(g, "page" + (i + 1), "help" + (i + 1)).gameObject.Box(i * 640, 0, 640, 1136);
-		g.GetComponent<HelpManager>().Set("lasePage", Img(g, "page6", "help6").gameObject.Box(5 * 640, 0, 640, 1136));
+		for (int i = 0; i < 6; i++) Img(g, "page" + (i + 1), "help" + (i + 1)).Set("raycastTarget", true).gameObject.Box(i * 640, 0, 640, 1136);
+		g.GetComponent<HelpManager>().Set("lasePage", g.transform.Find("page6").gameObject);
 		return g;
 	}
 
