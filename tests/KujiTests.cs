@@ -10,26 +10,6 @@ public class KujiTests
 {
 	const string Kuji = "Canvas-kuji/DocumentRoot/", Popup = "Canvas-kujiPopup/DocumentRoot/";
 
-	static void Enter(Play p)
-	{
-		p.Wait(3);
-		p.host.Tap();
-		p.Wait(1);
-		Assert.Equal("main", SceneManager.GetActiveScene().name);
-	}
-
-	// A save past the tutorial (its last step turns isTutorial off; the game saves on quit).
-	static Play Played()
-	{
-		var p = new Play();
-		Enter(p);
-		GameManager.instance.isTutorial = false;
-		p.Restart();
-		Enter(p);
-		return p;
-	}
-
-	static string Text(string path) => Play.Find(path).GetComponent<Text>().text;
 	static GameObject[] Nodes() => UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "node(Clone)").Select(t => t.gameObject).ToArray();
 
 	// Opens the window from the stall (closing the first-time help), presses the lottery button and picks a stick: returns the rank drawn.
@@ -57,7 +37,7 @@ public class KujiTests
 	[Fact]
 	public void M9_TheStallSaysWhatIsMissingThenADrawGivesAChosenPrize()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		GameManager.instance.AddLotteryTicket(4);
 		p.Click("Uncle_Aunt");
 		Assert.Contains(">6</color>", Play.Find("CharaCommentRoot/CharaComment(Clone)").GetComponentInChildren<Text>().text);
@@ -69,7 +49,7 @@ public class KujiTests
 		p.Wait(0.2f);
 		Assert.NotNull(Play.Find("Canvas-kujiHelp"));
 		p.Click("Canvas-kujiHelp/DocumentRoot/BUTTON_close");
-		Assert.Equal("25", Text(Kuji + "TEXT_ticketNum"));
+		Assert.Equal("25", Play.Text(Kuji + "TEXT_ticketNum"));
 		p.Click(Kuji + "BUTTON_lottery");
 		Assert.Equal(5, Enumerable.Range(1, 5).Count(i => Play.Find(Kuji + "BUTTON_select" + i) != null));
 		p.Click(Kuji + "SECTION_stick/stick2/image_stick2");
@@ -79,10 +59,10 @@ public class KujiTests
 		Assert.Equal("kuji_rank" + (rank + 1), Play.Find(Kuji + "image_rank").GetComponent<Image>().sprite.name);
 		Assert.Equal(0f, Vector3.Angle(Vector3.up, Play.Find(Kuji + "SECTION_stick/stick2").transform.up), 1);
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Confetti>());
-		Assert.StartsWith((rank + 1) + "等", Text(Kuji + "TEXT_talk"));
+		Assert.StartsWith((rank + 1) + "等", Play.Text(Kuji + "TEXT_talk"));
 
 		p.host.Tap();
-		Assert.StartsWith((rank + 1) + "等", Text(Popup + "TEXT_comment"));
+		Assert.StartsWith((rank + 1) + "等", Play.Text(Popup + "TEXT_comment"));
 		var prizes = KujiManager.instance.kujiPrizeParamList.param.Where(r => r.PRIZE_ID == rank).Select(r => ItemManager.instance.GetItemName(r.ITEM_ID) + "×" + r.ITEM_NUM);
 		Assert.Subset(prizes.ToHashSet(), Nodes().Select(n => n.transform.GetChild(3).GetChild(0).GetComponent<Text>().text).ToHashSet());
 		var row = KujiManager.instance.kujiPrizeParamList.param[Play.Get<ViewObserver_KujiPopup>().nodeInfoList[0].buttonIndex];
@@ -90,39 +70,39 @@ public class KujiTests
 		int max = ItemManager.instance.isMagicalClock(row.ITEM_ID) ? ConstantParam.instance.GetIntValue("magicalClockMax") : ItemManager.instance.IsComsume(row.ITEM_ID) ? ConstantParam.instance.GetIntValue("itemMax") : 1;
 		p.Click(Popup + "SECTION_list/Content/node(Clone)/BUTTON_select");
 		Assert.Equal(Math.Min(before + row.ITEM_NUM, max), ItemManager.instance.GetItemNumberFromID(row.ITEM_ID));
-		Assert.Equal(ItemManager.instance.GetItemName(row.ITEM_ID) + "×" + row.ITEM_NUM, Text("Canvas-kujiObtain/DocumentRoot/TEXT_name"));
+		Assert.Equal(ItemManager.instance.GetItemName(row.ITEM_ID) + "×" + row.ITEM_NUM, Play.Text("Canvas-kujiObtain/DocumentRoot/TEXT_name"));
 		p.host.Tap();
 		Assert.Null(Play.Find("Canvas-kujiPopup"));
-		Assert.Equal("15", Text("Canvas-top/DocumentRoot/SECTION_ticket/TEXT_num"));
+		Assert.Equal("15", Play.Text("Canvas-top/DocumentRoot/SECTION_ticket/TEXT_num"));
 		Assert.Empty(Engine.exceptions);
 	}
 
 	[Fact]
 	public void ThePrizeLeftUnchosenIsOfferedAgainAfterARestartWithoutSpendingAgain()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		GameManager.instance.AddLotteryTicket(10);
 		int rank = Draw(p, 5);
 		p.host.Tap();
 		Assert.NotNull(Play.Find(Popup + "TEXT_comment"));
 		p.Restart();
-		Enter(p);
+		p.Enter();
 		Assert.Equal(0, GameManager.instance.nowLotteryTicket);
 		Assert.Equal(rank, KujiManager.instance.getKujiId);
-		Assert.StartsWith((rank + 1) + "等", Text(Popup + "TEXT_comment"));
+		Assert.StartsWith((rank + 1) + "等", Play.Text(Popup + "TEXT_comment"));
 		Assert.NotEmpty(Nodes());
 		Choose(p);
 		Assert.False(KujiManager.instance.isPresentSelect);
 		Assert.Equal(0, GameManager.instance.nowLotteryTicket);
 		p.Restart();
-		Enter(p);
+		p.Enter();
 		Assert.Null(Play.Find("Canvas-kujiPopup"));
 	}
 
 	[Fact]
 	public void TheBoxGivesEachRankAsOftenAsItsRateThenIsRefilledAndIsKeptInTheSave()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		int[] rate = Play.Get<ViewObserver_Kuji>().prizeRate;
 		int need = ConstantParam.instance.GetIntValue("needLotteryTicketNum"), draws = rate.Sum();
 		GameManager.instance.AddLotteryTicket((draws + 1) * need);
@@ -133,7 +113,7 @@ public class KujiTests
 			if (i == draws / 2)
 			{
 				p.Restart();
-				Enter(p);
+				p.Enter();
 			}
 			int tickets = GameManager.instance.nowLotteryTicket;
 			drawn.Add(Draw(p, i % 5 + 1));

@@ -7,33 +7,13 @@ using Xunit;
 
 public class MainSceneTests
 {
-	static void Enter(Play p)
-	{
-		p.Wait(3);
-		p.host.Tap();
-		p.Wait(1);
-		Assert.Equal("main", SceneManager.GetActiveScene().name);
-	}
-
 	static string Top(string section) => Play.Find("Canvas-top/DocumentRoot/" + section + "/TEXT_num").GetComponent<Text>().text;
-
-	// A save that is past the tutorial: the tutorial's last step turns isTutorial off, then the game saves on quit.
-	static Play Played()
-	{
-		var p = new Play();
-		Enter(p);
-		GameManager.instance.isTutorial = false;
-		p.Restart();
-		Enter(p);
-		Assert.False(GameManager.instance.isTutorial);
-		return p;
-	}
 
 	[Fact]
 	public void M1_FreshSaveShowsStartNumbersAndRestartResumes()
 	{
 		using var p = new Play();
-		Enter(p);
+		p.Enter();
 		Assert.Equal(("300", "0", "1"), (Top("SECTION_coin"), Top("SECTION_ticket"), Top("SECTION_magicalClock")));
 		Assert.Equal("8/1", DayManager.instance.dayText.text);
 		Assert.True(GameManager.instance.isTutorial);
@@ -41,7 +21,7 @@ public class MainSceneTests
 		GameManager.instance.AddCoin(55);
 		GameManager.instance.AddLotteryTicket(3);
 		p.Restart();
-		Enter(p);
+		p.Enter();
 		Assert.Equal(("355", "3", "1"), (Top("SECTION_coin"), Top("SECTION_ticket"), Top("SECTION_magicalClock")));
 		Assert.Equal("8/1", DayManager.instance.dayText.text);
 		Assert.Empty(Engine.exceptions);
@@ -50,7 +30,7 @@ public class MainSceneTests
 	[Fact]
 	public void SavedGameIsRestoredFieldByField()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		GameManager gm = GameManager.instance;
 		gm.AddMagicalClock(4);
 		DayManager.instance.SetDay(7);
@@ -59,7 +39,7 @@ public class MainSceneTests
 		int item3 = ItemManager.instance.GetItemNumberFromID(3);
 		(int, int, int) numbers = (gm.nowCoin, gm.nowLotteryTicket, gm.nowMagicClock);
 		p.Restart();
-		Enter(p);
+		p.Enter();
 		Assert.Equal(numbers, (GameManager.instance.nowCoin, GameManager.instance.nowLotteryTicket, GameManager.instance.nowMagicClock));
 		Assert.Equal((7, 2, "8/7"), (DayManager.instance.GetDay(), DayManager.instance.loopCount, DayManager.instance.dayText.text));
 		Assert.Equal(item3, ItemManager.instance.GetItemNumberFromID(3));
@@ -69,7 +49,7 @@ public class MainSceneTests
 	[Fact]
 	public void M2_WaitingMovesTheClock()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		float remain = DayManager.instance.GetRemainTime();
 		Quaternion needle = DayManager.instance.timeNeedle.rectTransform.rotation;
 		p.Wait(60);
@@ -80,7 +60,7 @@ public class MainSceneTests
 	[Fact]
 	public void DayEndsInTheNightThenTheNextDay()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		DayManager.instance.GotoNight();
 		p.Wait(1);
 		Assert.True(DayManager.instance.GetIsNightEvent());
@@ -106,14 +86,14 @@ public class MainSceneTests
 	[Fact]
 	public void M13_BackKeyOpensBackToTitleWhichSavesAndResumes()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		GameManager.instance.AddCoin(70);
 		p.host.Key(KeyCode.Escape);
 		p.Click("Canvas-backTitle/DocumentRoot/BUTTON_title");
 		p.Wait(1);
 		Assert.Equal("top", SceneManager.GetActiveScene().name);
 		Assert.Equal(370, PlayerPrefs.GetInt("gameManager_nowCoin"));
-		Enter(p);
+		p.Enter();
 		Assert.Equal("370", Top("SECTION_coin"));
 	}
 }

@@ -10,24 +10,6 @@ public class MenusDebugTests
 {
 	const string Opt = "Canvas-option/DocumentRoot/", Dbg = "Canvas-Debug/DocumentRoot/", Icons = "ViewObserver_GlobalIcon/DocumentRoot/";
 
-	static void Enter(Play p)
-	{
-		p.Wait(3);
-		p.host.Tap();
-		p.Wait(1);
-		Assert.Equal("main", SceneManager.GetActiveScene().name);
-	}
-
-	static Play Played(bool debug = false)
-	{
-		var p = new Play(debug);
-		Enter(p);
-		GameManager.instance.isTutorial = false;
-		p.Restart(debug);
-		Enter(p);
-		return p;
-	}
-
 	static void OpenDebugMenu(Play p)
 	{
 		p.host.Hold(3.1f);
@@ -45,14 +27,13 @@ public class MenusDebugTests
 		p.Click(buttons + "#" + n);
 	}
 
-	static string Text(string path) => Play.Find(path).GetComponent<Text>().text;
 	static bool Shows(string text) => Host.ScreenLines().Any(l => l.Contains(text));
 	static GameManager Gm => GameManager.instance;
 
 	[Fact]
 	public void M14_TheFifthIconOpensTheOptionsAndTheHelpPagesThenCloses()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		Assert.Null(Play.Find("Canvas-Debug"));
 		p.Click(Icons + "BUTTON_option");
 		p.Click(Opt + "SECTION_bgm/SECTION_on/BUTTON_on");
@@ -84,7 +65,7 @@ public class MenusDebugTests
 	[Fact]
 	public void M15_TheMemoryShareSavesAPngOfTheScreenAndSharesIt()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		OdekakeManager.instance.OpenAllOmoide();
 		p.Click(Icons + "BUTTON_map");
 		p.Click("Canvas-map/DocumentRoot/SECTION_place/place00");
@@ -105,7 +86,7 @@ public class MenusDebugTests
 	[Fact]
 	public void M16_AHeldPressShowsTheDebugMenuAndItsEntriesDoWhatTheySay()
 	{
-		using var p = Played(true);
+		using var p = Play.Played(true);
 		Assert.Null(Play.Find(Dbg + "BUTTON_debug"));
 		OpenDebugMenu(p);
 		Assert.Equal(21, Object.FindObjectsOfType<debugFunctionViewObserver>().Length);
@@ -120,15 +101,15 @@ public class MenusDebugTests
 		Entry(p, "お金増やす");
 		Entry(p, "くじ引き券追加");
 		Assert.Equal((before.nowMagicClock + 100, before.nowCoin + 10000, before.nowLotteryTicket + 100), (Gm.nowMagicClock, Gm.nowCoin, Gm.nowLotteryTicket));
-		Assert.Equal(Gm.nowCoin.ToString(), Text("Canvas-top/DocumentRoot/SECTION_coin/TEXT_num"));
+		Assert.Equal(Gm.nowCoin.ToString(), Play.Text("Canvas-top/DocumentRoot/SECTION_coin/TEXT_num"));
 		foreach (string open in new[] { "全会話解放", "全キャラ解放", "全場所解放", "全思い出解放", "コレクションを全て追加" }) Entry(p, open);
 		Entry(p, "オートデバッグ");
 		p.Wait(0.5f);
 		Assert.True(debugManager.instance.isAutoPlay);
-		Assert.Equal("会話 : " + StoryManager.instance.GetAllStoryNum() + " / " + StoryManager.instance.GetAllStoryNum(), Text(Dbg + "SECTION_autoPlay/TEXT_StoryComp"));
-		Assert.Equal("キャラ : " + CharacterManager.instance.GetNamedCharaNum() + " / " + CharacterManager.instance.GetNamedCharaNum() + " ", Text(Dbg + "SECTION_autoPlay/TEXT_CharComp"));
-		Assert.Equal("コレクション : " + CollectionManager.instance.GetCollectionMax() + " / " + CollectionManager.instance.GetCollectionMax(), Text(Dbg + "SECTION_autoPlay/TEXT_CollectionComp"));
-		Assert.Equal("おでかけ : " + OdekakeManager.instance.GetAllOdekakeNum() + " / " + OdekakeManager.instance.GetAllOdekakeNum() + " ", Text(Dbg + "SECTION_autoPlay/TEXT_OdekakeComp"));
+		Assert.Equal("会話 : " + StoryManager.instance.GetAllStoryNum() + " / " + StoryManager.instance.GetAllStoryNum(), Play.Text(Dbg + "SECTION_autoPlay/TEXT_StoryComp"));
+		Assert.Equal("キャラ : " + CharacterManager.instance.GetNamedCharaNum() + " / " + CharacterManager.instance.GetNamedCharaNum() + " ", Play.Text(Dbg + "SECTION_autoPlay/TEXT_CharComp"));
+		Assert.Equal("コレクション : " + CollectionManager.instance.GetCollectionMax() + " / " + CollectionManager.instance.GetCollectionMax(), Play.Text(Dbg + "SECTION_autoPlay/TEXT_CollectionComp"));
+		Assert.Equal("おでかけ : " + OdekakeManager.instance.GetAllOdekakeNum() + " / " + OdekakeManager.instance.GetAllOdekakeNum() + " ", Play.Text(Dbg + "SECTION_autoPlay/TEXT_OdekakeComp"));
 		PlaceManager places = PlaceManager.instance;
 		Assert.All(Enumerable.Range(0, places.visitableList.Length), i => Assert.True(places.visitableList[i] || places.workParamList.param[i].LOTTERY == -1));
 		Entry(p, "オートデバッグ");
@@ -150,7 +131,7 @@ public class MenusDebugTests
 	[Fact]
 	public void M16_TheDayEntriesMoveTheCalendarAndTheEndingEntriesShowTheirEnding()
 	{
-		using var p = Played(true);
+		using var p = Play.Played(true);
 		OpenDebugMenu(p);
 		Entry(p, "一日の終わり頃にスキップ");
 		p.Wait(1);
@@ -162,10 +143,10 @@ public class MenusDebugTests
 			if (close != null) p.Click(close); else p.host.Tap();
 			p.Wait(2);
 		}
-		Assert.Equal("8/2", Text("Canvas-top/DocumentRoot/SECTION_clock/TEXT_day"));
+		Assert.Equal("8/2", Play.Text("Canvas-top/DocumentRoot/SECTION_clock/TEXT_day"));
 		p.Click(Dbg + "BUTTON_debug");
 		Entry(p, "昨日の朝に戻る");
-		Assert.Equal("8/1", Text("Canvas-top/DocumentRoot/SECTION_clock/TEXT_day"));
+		Assert.Equal("8/1", Play.Text("Canvas-top/DocumentRoot/SECTION_clock/TEXT_day"));
 		p.Wait(20);
 		float left = DayManager.instance.GetRemainTime();
 		Entry(p, "今日の朝に戻る");
@@ -179,14 +160,14 @@ public class MenusDebugTests
 		}
 		Entry(p, "最終日の終わり頃にスキップ");
 		p.Wait(1);
-		Assert.Equal("8/31", Text("Canvas-top/DocumentRoot/SECTION_clock/TEXT_day"));
+		Assert.Equal("8/31", Play.Text("Canvas-top/DocumentRoot/SECTION_clock/TEXT_day"));
 		Assert.NotNull(Play.Find("Canvas-nightEvent"));
 	}
 
 	[Fact]
 	public void M16_TheDeleteButtonClearsTheSave()
 	{
-		using var p = Played(true);
+		using var p = Play.Played(true);
 		OpenDebugMenu(p);
 		Assert.True(PlayerPrefs.HasKey("gameManager_nowCoin"));
 		p.Click(Dbg + "ScrollView/BUTTON_deleteSave");
@@ -200,7 +181,7 @@ public class MenusDebugTests
 	[Fact]
 	public void TheVideoRewardAtHomeIsCoinsOrTickets()
 	{
-		using var p = Played(true);
+		using var p = Play.Played(true);
 		OpenDebugMenu(p);
 		bool coins = false, tickets = false;
 		for (int i = 0; i < 40 && !(coins && tickets); i++)
@@ -222,7 +203,7 @@ public class MenusDebugTests
 	[Fact]
 	public void TheVideoRewardOnATripIsAQuickReturn()
 	{
-		using var p = Played(true);
+		using var p = Play.Played(true);
 		p.Click(Icons + "BUTTON_bag");
 		p.Click("Canvas-bag/DocumentRoot/BUTTON_item0");
 		p.Click("Canvas-bagPopup/DocumentRoot/ScrollView/Viewport/Content/node(Clone)/BUTTON_equip");
@@ -239,25 +220,25 @@ public class MenusDebugTests
 	[Fact]
 	public void AStorePurchaseRefusedLeavesVipOffAndAPaidOneMakesThePlayerVip()
 	{
-		using var p = Played(true);
+		using var p = Play.Played(true);
 		OpenDebugMenu(p);
 		Entry(p, "VIP : ON");
 		Assert.False(VIPManager.instance.isVip);
-		Assert.NotEqual("∞", Text("Canvas-top/DocumentRoot/SECTION_magicalClock/TEXT_num"));
+		Assert.NotEqual("∞", Play.Text("Canvas-top/DocumentRoot/SECTION_magicalClock/TEXT_num"));
 		Billing.Store.answer = id => true;
 		try { Entry(p, "VIP : ON"); }
 		finally { Billing.Store.answer = id => false; }
 		Assert.True(VIPManager.instance.isVip);
-		Assert.Equal("∞", Text("Canvas-top/DocumentRoot/SECTION_magicalClock/TEXT_num"));
+		Assert.Equal("∞", Play.Text("Canvas-top/DocumentRoot/SECTION_magicalClock/TEXT_num"));
 		p.Restart(true);
-		Enter(p);
+		p.Enter();
 		Assert.True(VIPManager.instance.isVip);
 	}
 
 	[Fact]
 	public void VipMultipliesAVisitorsDropsAndKeepsTheMagicalClocks()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		VIPManager.instance.isVip = true;
 		for (int i = 0; i < 20 && Play.Find("Canvas-BG_Char/Root/Chara(Clone)") == null; i++) p.Wait(5);
 		Chara c = Play.Find("Canvas-BG_Char/Root/Chara(Clone)").GetComponent<Chara>();

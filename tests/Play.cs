@@ -3,6 +3,8 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -28,6 +30,29 @@ public sealed class Play : IDisposable
 		Engine.Reset();
 		host = new Host(debug);
 	}
+
+	// The title's logo wait, then a tap opens scene "main".
+	public void Enter()
+	{
+		Wait(3);
+		host.Tap();
+		Wait(1);
+		Assert.Equal("main", SceneManager.GetActiveScene().name);
+	}
+
+	// A save past the tutorial (its last step turns isTutorial off; the game saves on quit), in scene "main".
+	public static Play Played(bool debug = false)
+	{
+		var p = new Play(debug);
+		p.Enter();
+		GameManager.instance.isTutorial = false;
+		p.Restart(debug);
+		p.Enter();
+		Assert.False(GameManager.instance.isTutorial);
+		return p;
+	}
+
+	public static string Text(string path) => Find(path).GetComponent<Text>().text;
 
 	public void Click(string path) => Assert.True(host.Click(path), "no active object at " + path);
 	public void Wait(float seconds) => host.Wait(seconds);

@@ -11,25 +11,6 @@ public class StoriesCharactersTests
 	const string Letter = "Canvas-ending/SECTION_ending/ScrollView/Viewport/Content/BUTTON_letter", Use = "Canvas-top/DocumentRoot/SECTION_magicalClock/BUTTON_use";
 	static readonly string[] Closes = { "Canvas-story/DocumentRoot/BUTTON_close", "Canvas-memory/DocumentRoot/BUTTON_close", "Canvas-itemPopup/DocumentRoot/BUTTON_close" };
 
-	static void Enter(Play p)
-	{
-		p.Wait(3);
-		p.host.Tap();
-		p.Wait(1);
-		Assert.Equal("main", SceneManager.GetActiveScene().name);
-	}
-
-	static Play Played()
-	{
-		var p = new Play();
-		Enter(p);
-		GameManager.instance.isTutorial = false;
-		p.Restart();
-		Enter(p);
-		return p;
-	}
-
-	static string Text(string path) => Play.Find(path).GetComponent<Text>().text;
 	static int Clocks => GameManager.instance.nowMagicClock;
 
 	// The last day's night (the debug function), played through its windows until the ending's letter shows.
@@ -56,7 +37,7 @@ public class StoriesCharactersTests
 	[Fact]
 	public void M10_TheBookListsCharactersAndThePageReplaysAStory()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		StoryManager.instance.OnIsGet(0);
 		p.Click("ViewObserver_GlobalIcon/DocumentRoot/BUTTON_character");
 		Transform[] nodes = Play.Find(List).GetComponentsInChildren<Transform>().Where(t => t.name == "node(Clone)").ToArray();
@@ -67,14 +48,14 @@ public class StoriesCharactersTests
 			Assert.Equal(CharacterManager.instance.isNew[i], nodes[i].Find("IMAGE_cmn_new").gameObject.activeSelf);
 		}
 		p.Click(List + "node(Clone)/BUTTON_detail");
-		Assert.Equal(("そーすけ", "1/5"), (Text(Page + "TEXT_name"), Text(Page + "TEXT_storyNum")));
+		Assert.Equal(("そーすけ", "1/5"), (Play.Text(Page + "TEXT_name"), Play.Text(Page + "TEXT_storyNum")));
 		Assert.False(Play.Find(Page + "BUTTON_normalEnd").GetComponent<Button>().interactable);
 		p.Click(Page + "ScrollView/Viewport/Content/node(Clone)/BUTTON_story");
 		p.Wait(2);
-		Assert.Equal(("そーすけ", "そーすけの話1。"), (Text("Canvas-story/DocumentRoot/SECTION_window/TEXT_talker"), Text("Canvas-story/DocumentRoot/SECTION_window/TEXT_message")));
+		Assert.Equal(("そーすけ", "そーすけの話1。"), (Play.Text("Canvas-story/DocumentRoot/SECTION_window/TEXT_talker"), Play.Text("Canvas-story/DocumentRoot/SECTION_window/TEXT_message")));
 		p.host.Tap();
 		p.Wait(2);
-		Assert.Equal("おばあちゃん", Text("Canvas-story/DocumentRoot/SECTION_window/TEXT_talker"));
+		Assert.Equal("おばあちゃん", Play.Text("Canvas-story/DocumentRoot/SECTION_window/TEXT_talker"));
 		p.Click(Closes[0]);
 		Assert.False(Play.Find("Canvas-story"));
 		Assert.True(Play.Find(Page + "TEXT_name"));
@@ -84,39 +65,39 @@ public class StoriesCharactersTests
 	[Fact]
 	public void M11_TheLastNightEndsTheLoopAndTheNextStartGivesTenClocks()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		LastNight(p);
-		Assert.Equal("手紙（エンディング2）", Text("Canvas-ending/SECTION_ending/ScrollView/Viewport/Content/SECTION_letter/TEXT_letter"));
+		Assert.Equal("手紙（エンディング2）", Play.Text("Canvas-ending/SECTION_ending/ScrollView/Viewport/Content/SECTION_letter/TEXT_letter"));
 		p.Click(Letter);
 		p.Wait(4);
 		Assert.True(Play.Find("Canvas-ending/SECTION_ending/IMAGE_congratulations"));
 		p.host.Tap();
 		p.Wait(3);
 		Assert.Equal("top", SceneManager.GetActiveScene().name);
-		Enter(p);
+		p.Enter();
 		Assert.Equal((1, 1), (DayManager.instance.loopCount, DayManager.instance.GetDay()));
 		Assert.True(Play.Find("ViewObserver_GlobalIcon/SECTION_magicalClockAdd"));
-		Assert.Equal("11", Text("Canvas-top/DocumentRoot/SECTION_magicalClock/TEXT_num"));
+		Assert.Equal("11", Play.Text("Canvas-top/DocumentRoot/SECTION_magicalClock/TEXT_num"));
 		p.host.Tap();
 		p.Click("ViewObserver_GlobalIcon/DocumentRoot/BUTTON_character");
 		p.Click(List + "node(Clone)/BUTTON_detail");
 		p.Click(Page + "BUTTON_normalEnd");
 		p.Wait(7);
-		Assert.Equal("手紙（エンディング2）", Text("Canvas-ending/SECTION_ending/ScrollView/Viewport/Content/SECTION_letter/TEXT_letter"));
+		Assert.Equal("手紙（エンディング2）", Play.Text("Canvas-ending/SECTION_ending/ScrollView/Viewport/Content/SECTION_letter/TEXT_letter"));
 		Assert.Empty(Engine.exceptions);
 	}
 
 	[Fact]
 	public void M12_TheClockOnTheTopBarTurnsBackADay()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		DayManager.instance.SetDay(5);
 		p.Wait(30);
 		UseClock(p);
 		Assert.Equal(("8/4", 0), (DayManager.instance.dayText.text, Clocks));
 		p.host.Tap();
 		p.Wait(1);
-		Assert.Equal((4, "0"), (DayManager.instance.GetDay(), Text("Canvas-top/DocumentRoot/SECTION_magicalClock/TEXT_num")));
+		Assert.Equal((4, "0"), (DayManager.instance.GetDay(), Play.Text("Canvas-top/DocumentRoot/SECTION_magicalClock/TEXT_num")));
 		Assert.False(Play.Find("Canvas-nightEvent"));
 		UseClock(p);
 		Assert.Equal((4, false), (DayManager.instance.GetDay(), (bool)Play.Find("Canvas-nightEvent")));
@@ -129,26 +110,26 @@ public class StoriesCharactersTests
 	[InlineData(true, true, 2)]
 	public void TheLastNightPicksTheEndingFromCollectionsAndStoriesHeld(bool collections, bool story207, int ending)
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		if (collections) CollectionManager.instance.collectionCount[29] = CollectionManager.instance.collectionCount[30] = 1;
 		if (story207) StoryManager.instance.OnIsGet(207);
 		LastNight(p);
-		Assert.Equal("手紙（エンディング" + (ending + 1) + "）", Text("Canvas-ending/SECTION_ending/ScrollView/Viewport/Content/SECTION_letter/TEXT_letter"));
+		Assert.Equal("手紙（エンディング" + (ending + 1) + "）", Play.Text("Canvas-ending/SECTION_ending/ScrollView/Viewport/Content/SECTION_letter/TEXT_letter"));
 		Assert.Empty(Engine.exceptions);
 	}
 
 	[Fact]
 	public void TheTenClocksComeOncePerLoop()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		DayManager.instance.loopCount = 1;
 		SaveManager.instance.Write("AddMagicalClock", true);
 		p.Restart();
-		Enter(p);
+		p.Enter();
 		Assert.Equal(11, Clocks);
 		p.host.Tap();
 		p.Restart();
-		Enter(p);
+		p.Enter();
 		Assert.Equal((11, 1), (Clocks, DayManager.instance.loopCount));
 		Assert.False(Play.Find("ViewObserver_GlobalIcon/SECTION_magicalClockAdd"));
 	}
@@ -156,7 +137,7 @@ public class StoriesCharactersTests
 	[Fact]
 	public void GoingBackADayRestoresThatDaysMorningAndIsSaved()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		DayManager.instance.SetDay(9);
 		p.Wait(60);
 		UseClock(p);
@@ -165,7 +146,7 @@ public class StoriesCharactersTests
 		Assert.Equal((8, false, false), (DayManager.instance.GetDay(), DayManager.instance.isBackDate, DayManager.instance.GetIsNightEvent()));
 		Assert.InRange(DayManager.instance.GetRemainTime(), 7198f, 7200f);
 		p.Restart();
-		Enter(p);
+		p.Enter();
 		Assert.Equal((8, "8/8", 0), (DayManager.instance.GetDay(), DayManager.instance.dayText.text, Clocks));
 		Assert.Empty(Engine.exceptions);
 	}

@@ -11,26 +11,7 @@ public class TripsMapTests
 	const string Bag = "Canvas-bag/DocumentRoot/", Popup = "Canvas-mapPopup/DocumentRoot/", Map = "Canvas-map/DocumentRoot/SECTION_place/";
 	const int School = 24, Home = 22, Bicycle = 11, Skates = 38, Insect = 8, Sister = 15, Lunch = 2;
 
-	static void Enter(Play p)
-	{
-		p.Wait(3);
-		p.host.Tap();
-		p.Wait(1);
-		Assert.Equal("main", SceneManager.GetActiveScene().name);
-	}
-
-	static Play Played()
-	{
-		var p = new Play();
-		Enter(p);
-		GameManager.instance.isTutorial = false;
-		p.Restart();
-		Enter(p);
-		return p;
-	}
-
 	static bool Shown(string path) => Play.Find(path) != null;
-	static string Text(string path) => Play.Find(path).GetComponent<Text>().text;
 	static string[] Places => OdekakeManager.instance.odekakeEventList.Select(e => OdekakeManager.instance.odekakeEventParamList.param[e].PLACE).ToArray();
 
 	// Packs the bag through its window: slot 0 gets the first food, the other slots the given items (bought or won before).
@@ -79,7 +60,7 @@ public class TripsMapTests
 	[Fact]
 	public void M7_APackedBagSendsTheBoyOutAndHisResultChainIsKept()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		// Day 3, with the first stories at home and Don's first read: grandma's second story is left at home (a lunch box), the hill's left give a collection.
 		DayManager.instance.SetDay(3);
 		foreach (string c in new[] { "おばあちゃん", "父さん", "おばちゃん", "ドン" })
@@ -96,13 +77,13 @@ public class TripsMapTests
 		Assert.Subset(seen, new HashSet<string> { "Canvas-informationMemory", "Canvas-memory", "Canvas-story", "Canvas-slideCollection", "Canvas-itemPopup", "Canvas-reward", "Canvas-putBackItem" });
 		Assert.Equal(lunch + 1, ItemManager.instance.GetItemNumberFromID(Lunch));
 		Assert.True(GameManager.instance.nowCoin > coins);
-		Assert.Equal(GameManager.instance.nowCoin.ToString(), Text("Canvas-top/DocumentRoot/SECTION_coin/TEXT_num"));
+		Assert.Equal(GameManager.instance.nowCoin.ToString(), Play.Text("Canvas-top/DocumentRoot/SECTION_coin/TEXT_num"));
 		Assert.Equal(1, ItemManager.instance.GetItemNumberFromID(Sister));
 		Assert.Empty(Engine.exceptions);
 		int[] collections = CollectionManager.instance.collectionCount.ToArray(), events = OdekakeManager.instance.odekakeEventList.ToArray();
 		var stories = OdekakeManager.instance.storyEventParam.Where(s => s != null).Select(s => (s.CHARA, s.STORY_ID)).ToArray();
 		p.Restart();
-		Enter(p);
+		p.Enter();
 		Assert.Equal(collections, CollectionManager.instance.collectionCount);
 		Assert.Contains(1, collections);
 		Assert.All(events, e => Assert.True(OdekakeManager.instance.isView[e]));
@@ -114,7 +95,7 @@ public class TripsMapTests
 	[Fact]
 	public void M8_TheMapShowsTheBoyOutThenAPlacesPopupAndItsMemories()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		Pack(p, (4, School), (5, School));
 		GoOut(p);
 		p.host.Tap();
@@ -129,14 +110,14 @@ public class TripsMapTests
 		for (int i = 0; i < 5 && Shown("Canvas-slideLand"); i++) { p.host.Tap(); p.Wait(3); }
 		Assert.True(Shown(Map + "place00/image_mago"));
 		p.Click(Map + "place02/image_icon");
-		Assert.Equal(("学校の裏山", "学校の裏山の説明。", "1/8", "学校の裏山の思い出1"), (Text(Popup + "TEXT_placeName"), Text(Popup + "TEXT_description"), Text(Popup + "TEXT_page"), Text(Popup + "TEXT_memoryName")));
+		Assert.Equal(("学校の裏山", "学校の裏山の説明。", "1/8", "学校の裏山の思い出1"), (Play.Text(Popup + "TEXT_placeName"), Play.Text(Popup + "TEXT_description"), Play.Text(Popup + "TEXT_page"), Play.Text(Popup + "TEXT_memoryName")));
 		Assert.Contains(Enumerable.Range(0, 6), i => Play.Find(Popup + "SECTION_collection/image_collection" + i)?.GetComponent<Image>().sprite.name == "collectionSmall10");
 		p.Click(Popup + "BUTTON_right");
-		Assert.Equal("2/8", Text(Popup + "TEXT_page"));
+		Assert.Equal("2/8", Play.Text(Popup + "TEXT_page"));
 		p.Click(Popup + "BUTTON_left");
-		Assert.Equal("1/8", Text(Popup + "TEXT_page"));
+		Assert.Equal("1/8", Play.Text(Popup + "TEXT_page"));
 		p.Click(Popup + "SECTION_memory/mask/scrollGrpObj/memoryBg2/memory2");
-		Assert.Equal("学校の裏山の思い出1", Text("Canvas-memory/DocumentRoot/TEXT_title"));
+		Assert.Equal("学校の裏山の思い出1", Play.Text("Canvas-memory/DocumentRoot/TEXT_title"));
 		p.Click("Canvas-memory/DocumentRoot/BUTTON_close");
 		Assert.False(Shown("Canvas-memory"));
 		p.Click(Popup + "image_closeTapField");
@@ -150,7 +131,7 @@ public class TripsMapTests
 	public void M3_TheTutorialLeadsFromTheHelpPageToFreePlay()
 	{
 		using var p = new Play();
-		Enter(p);
+		p.Enter();
 		Assert.True(GameManager.instance.isTutorial);
 		Assert.True(Shown("Canvas-help/help"));
 		p.host.Tap();
@@ -174,13 +155,13 @@ public class TripsMapTests
 		p.Wait(1);
 		p.host.Tap();
 		p.Wait(1);
-		Assert.Equal("これで準備はおしまい。", Text("Canvas-tutorial/SECTION_13/TEXT_message"));
+		Assert.Equal("これで準備はおしまい。", Play.Text("Canvas-tutorial/SECTION_13/TEXT_message"));
 		for (int i = 0; i < 5 && GameManager.instance.isTutorial; i++) { p.host.Tap(); p.Wait(1); }
 		Assert.False(GameManager.instance.isTutorial);
 		Assert.False(Shown("Canvas-tutorial"));
 		Assert.Empty(Engine.exceptions);
 		p.Restart();
-		Enter(p);
+		p.Enter();
 		Assert.False(GameManager.instance.isTutorial);
 		Assert.False(Shown("Canvas-help/help"));
 		Assert.True(OdekakeManager.instance.isView[73]);
@@ -189,7 +170,7 @@ public class TripsMapTests
 	[Fact]
 	public void TheDrawGoesToTheBagsDestinationAndMeetsTheEventItsItemsAllow()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		Pack(p, (2, Insect), (4, School), (5, School));
 		GoOut(p);
 		Assert.Equal(new[] { "学校の裏山", "学校の裏山" }, Places.Take(2));
@@ -201,7 +182,7 @@ public class TripsMapTests
 	{
 		foreach (int n in new[] { 1, 2 })
 		{
-			using var p = Played();
+			using var p = Play.Played();
 			Pack(p, new[] { (2, Bicycle), (3, Skates) }.Take(n).ToArray());
 			GoOut(p);
 			int minutes = OdekakeManager.instance.placeList.Sum(PlaceManager.instance.GetPlaceTime);
@@ -212,7 +193,7 @@ public class TripsMapTests
 	[Fact]
 	public void AnEventsCollectionAndStoryAreRecordedOnce()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		Pack(p, (4, School), (5, School));
 		GoOut(p);
 		Assert.Contains(9, OdekakeManager.instance.storyCollectionId);
@@ -232,7 +213,7 @@ public class TripsMapTests
 	[Fact]
 	public void ATripInterruptedByQuittingGoesOnFromTheSave()
 	{
-		using var p = Played();
+		using var p = Play.Played();
 		Pack(p, (4, School), (5, School));
 		GoOut(p);
 		p.host.Tap();
@@ -240,7 +221,7 @@ public class TripsMapTests
 		List<int> events = OdekakeManager.instance.odekakeEventList.ToList();
 		float left = OdekakeManager.instance.GetRemainTime();
 		p.Restart();
-		Enter(p);
+		p.Enter();
 		Assert.True(OdekakeManager.instance.isOut());
 		Assert.False(Shown("Canvas-BG_Char/Mago"));
 		Assert.Equal(events, OdekakeManager.instance.odekakeEventList);
