@@ -11,11 +11,7 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; } = 64;
 		public virtual int height { get; set; } = 64;
-		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
 	}
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp, Mirror }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture2D : Texture
@@ -25,8 +21,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
 		// No picture is rendered here: reading the screen gives the blank (black) frame.
 		public void ReadPixels(Rect source, int destX, int destY) { for (int i = 0; i < pixels.Length; i++) pixels[i] = new Color32(0, 0, 0, 255); }
-		public void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
-		public Color GetPixel(int x, int y) => pixels[y * width + x];
 		public void Apply() { }
 	}
 
@@ -65,15 +59,14 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Rect textureRect => rect;
 		public float pixelsPerUnit { get; private set; } = 100;
 		public Vector2 pivot { get; private set; }
 		public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
 		internal static Sprite Placeholder(string name) => new Sprite { name = Path.GetFileName(name), texture = new Texture2D(64, 64) { name = name }, rect = new Rect(0, 0, 64, 64) };
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) => new Sprite { name = texture?.name ?? "", texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
 	}
 
-	public class Shader : Object { public static Shader Find(string name) => new Shader { name = name }; public static int PropertyToID(string name) => name.GetHashCode(); }
+
+	public class Shader : Object { }
 
 	public class Material : Object
 	{
@@ -82,64 +75,44 @@ namespace UnityEngine
 		public Material(Material source) { shader = source.shader; color = source.color; foreach (var p in source.props) props[p.Key] = p.Value; }
 		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
-		public Texture mainTexture { get; set; }
 		public void SetFloat(string name, float value) => props[name] = value;
 		public void SetFloat(int id, float value) => props[id.ToString()] = value;
 		public float GetFloat(string name) => props.TryGetValue(name, out object v) && v is float f ? f : 0f;
-		public void SetColor(string name, Color value) => props[name] = value;
-		public Color GetColor(string name) => props.TryGetValue(name, out object v) && v is Color c ? c : Color.white;
-		public void SetTexture(string name, Texture value) => props[name] = value;
 		public void SetInt(string name, int value) => props[name] = value;
-		public void SetVector(string name, Vector4 value) => props[name] = value;
 		public void SetTextureOffset(string name, Vector2 value) => props[name + "_ST_offset"] = value;
 		public void SetTextureScale(string name, Vector2 value) => props[name + "_ST_scale"] = value;
-		public void EnableKeyword(string k) { }
-		public void DisableKeyword(string k) { }
 	}
 
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum HorizontalWrapMode { Wrap, Overflow }
-	public enum VerticalWrapMode { Truncate, Overflow }
-	public class Font : Object { public int fontSize => 14; public bool dynamic => true; }
+	public class Font : Object { }
 
-	public class AudioClip : Object { public float length => 1f; public int samples => 44100; public int frequency => 44100; }
+
+	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip { get; set; }
 		public bool isPlaying { get; private set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public float time { get; set; }
 		public AudioClip lastOneShot { get; private set; }
 		public void Play() { isPlaying = clip != null; time = 0; }
 		public void Play(ulong delay) => Play();
-		public void PlayDelayed(float delay) => Play();
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
-		public void UnPause() { isPlaying = clip != null; }
 		public void PlayOneShot(AudioClip c) { lastOneShot = c; }
 		public void PlayOneShot(AudioClip c, float volumeScale) { lastOneShot = c; }
 	}
 	public class AudioListener : Behaviour { public static float volume { get; set; } = 1f; public static bool pause { get; set; } }
 
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 	public sealed class Canvas : Behaviour
 	{
-		public RenderMode renderMode { get; set; }
-		public Camera worldCamera { get; set; }
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 		public bool overrideSorting { get; set; }
-		public float planeDistance { get; set; } = 100;
-		public float scaleFactor { get; set; } = 1;
 		public Canvas rootCanvas { get { Canvas c = this; foreach (Canvas p in GetComponentsInParent<Canvas>(true)) c = p; return c; } }
 		public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>(true) == null;
-		public static void ForceUpdateCanvases() { }
 	}
 	public sealed class CanvasGroup : Behaviour
 	{
@@ -148,39 +121,29 @@ namespace UnityEngine
 		public bool blocksRaycasts { get; set; } = true;
 		public bool ignoreParentGroups { get; set; }
 	}
-	public sealed class CanvasRenderer : Component { public void SetAlpha(float a) { } public float GetAlpha() => 1; }
 
 	// Screen and world share one plane here: a screen point is the world point with the same x and y.
 	public class Camera : Behaviour
 	{
 		public static Camera main => Object.FindObjectOfType<Camera>();
-		public float orthographicSize { get; set; } = 5;
 		public float fieldOfView { get; set; } = 60;
-		public bool orthographic { get; set; } = true;
-		public Color backgroundColor { get; set; }
-		public float aspect => (float)Screen.width / Screen.height;
 		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
 		public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(p.x, p.y, transform.position.z + p.z);
 		public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x, p.y, p.z - transform.position.z);
 		public Ray ScreenPointToRay(Vector3 p) => new Ray(new Vector3(p.x, p.y, transform.position.z), Vector3.forward);
-		public Vector3 ViewportToWorldPoint(Vector3 p) => new Vector3(p.x * Screen.width, p.y * Screen.height, p.z);
 	}
 	public struct Ray
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float d) => origin + direction * d;
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled { get; set; } = true;
 		public Material material { get; set; } = new Material((Shader)null);
-		public Material sharedMaterial { get => material; set => material = value; }
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
 		public Bounds bounds => new Bounds(transform.position, Vector3.one);
 	}
 	public sealed class SpriteRenderer : Renderer
@@ -188,7 +151,6 @@ namespace UnityEngine
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public Vector2 size { get; set; } = Vector2.one;
 	}
 	public class MeshRenderer : Renderer { }
@@ -244,14 +206,13 @@ namespace UnityEngine
 		}
 	}
 	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-	public class Rigidbody2D : Component { public Vector2 velocity { get; set; } public float gravityScale { get; set; } = 1; public RigidbodyType2D bodyType { get; set; } }
+	public class Rigidbody2D : Component { public RigidbodyType2D bodyType { get; set; } }
 }
 
 namespace UnityEngine.U2D
 {
 	public class SpriteAtlas : Object
 	{
-		public int spriteCount => 0;
 		public Sprite GetSprite(string name) => Sprite.Placeholder(name);
 	}
 }
@@ -261,8 +222,6 @@ namespace UnityEngine.Assertions
 	public static class Assert
 	{
 		public static void IsTrue(bool condition, string message = null) { if (!condition) throw new AssertionException(message ?? "Assertion failed"); }
-		public static void IsFalse(bool condition, string message = null) => IsTrue(!condition, message);
-		public static void IsNotNull(object value, string message = null) => IsTrue(value != null && !(value is Object o && o == null), message);
 		public static void IsNull(object value, string message = null) => IsTrue(value == null || (value is Object o && o == null), message);
 		public static void AreEqual<T>(T expected, T actual, string message = null) => IsTrue(Equals(expected, actual), message);
 	}
@@ -271,6 +230,5 @@ namespace UnityEngine.Assertions
 
 namespace UnityEngine.Rendering
 {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
 	public sealed class SortingGroup : Behaviour { public int sortingOrder { get; set; } public string sortingLayerName { get; set; } = "Default"; }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
 		string objName = "";
 		public virtual string name { get => objName; set => objName = value; }
 		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().Name + ")";
 		public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
 		public override int GetHashCode() => id;
@@ -74,7 +73,6 @@ namespace UnityEngine
 		public bool activeSelf => activeSelfValue;
 		public bool activeInHierarchy => !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public SceneManagement.Scene scene => new SceneManagement.Scene(sceneData);
-		public bool isStatic { get; set; }
 		public void SetActive(bool value) => Engine.SetActive(this, value);
 		public bool CompareTag(string t) => tag == t;
 		public Component AddComponent(Type type) => Engine.AddComponent(this, type);
@@ -104,12 +102,8 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) => Engine.SendMessage(this, methodName, null, false);
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Engine.SendMessage(this, methodName, value, true);
 		public static GameObject Find(string name) => Engine.FindGameObject(name);
-		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-		public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
 	}
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	public class Component : Object
 	{
@@ -141,9 +135,7 @@ namespace UnityEngine
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
 		public Transform parent { get => parentValue; set => SetParent(value, true); }
-		public int childCount => children.Count;
 		public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
-		public bool hasChanged { get; set; }
 		public Vector3 lossyScale => parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale);
 		public Vector3 position
 		{
@@ -160,10 +152,7 @@ namespace UnityEngine
 		public Transform GetChild(int index) => children[index];
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays) => Engine.SetParent(this, p, worldPositionStays);
-		public int GetSiblingIndex() => parentValue != null ? parentValue.children.IndexOf(this) : Engine.RootIndex(this);
 		public void SetSiblingIndex(int index) => Engine.SetSiblingIndex(this, index);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public Transform Find(string n)
 		{
 			Transform t = this;
@@ -174,9 +163,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string n) => Find(n);
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 		public void Translate(Vector3 v) => localPosition += v;
 		public void Translate(float x, float y, float z) => localPosition += new Vector3(x, y, z);
 		public void Translate(Vector3 v, Space space) => position += v;
@@ -185,28 +171,19 @@ namespace UnityEngine
 		public void Rotate(Vector3 e, Space space) => Rotate(e);
 		public void Rotate(float x, float y, float z, Space space) => Rotate(new Vector3(x, y, z));
 		public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-		public void LookAt(Transform t) { }
-		public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
-		public Vector3 InverseTransformPoint(Vector3 p) { Vector3 s = lossyScale, d = p - position; return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z)); }
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 	}
 
 	public sealed class RectTransform : Transform
 	{
-		public enum Edge { Left, Right, Top, Bottom }
-		public enum Axis { Horizontal, Vertical }
 		public Vector2 sizeDelta { get; set; }
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
 		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
 		public Vector2 offsetMin { get => anchoredPosition - Vector2.Scale(sizeDelta, pivot); set { Vector2 max = offsetMax; sizeDelta = max - value; anchoredPosition = value + Vector2.Scale(sizeDelta, pivot); } }
 		public Vector2 offsetMax { get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); set { Vector2 min = offsetMin; sizeDelta = value - min; anchoredPosition = min + Vector2.Scale(sizeDelta, pivot); } }
-		public void SetSizeWithCurrentAnchors(Axis axis, float size) => sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size) => SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
 		public void GetWorldCorners(Vector3[] corners)
 		{
 			Vector3 p = position, s = lossyScale; Rect r = rect;
@@ -235,21 +212,17 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started, enabledCalled;
-		public bool useGUILayout { get; set; } = true;
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, 0).Invoke(this, null));
 		public Coroutine StartCoroutine(string methodName, object value) => StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, 1).Invoke(this, new[] { value }));
 		public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
 		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.routine == routine);
 		public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.routine.GetType().Name.Contains("<" + methodName + ">"));
-		public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 		public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
 		public void CancelInvoke() => Engine.CancelInvoke(this, null);
 		public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
 		public bool IsInvoking() => Engine.IsInvoking(this, null);
 		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class ScriptableObject : Object
@@ -314,7 +287,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } public AddComponentMenu(string menu, int order) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
 	[AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
 	[AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { public RuntimeInitializeOnLoadMethodAttribute() { } public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType t) { } }
 	public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
