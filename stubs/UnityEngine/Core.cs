@@ -206,7 +206,6 @@ namespace UnityEngine
 		internal bool done;
 		internal object waiting;
 		internal float resumeAt;
-		internal bool realtime;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -258,10 +257,8 @@ namespace UnityEngine
 		bool allow = true;
 		public bool isDone => doneValue;
 		public float progress => doneValue ? 1f : 0.9f;
-		public int priority { get; set; }
 		public bool allowSceneActivation { get => allow; set { allow = value; } }
-		public event Action<AsyncOperation> completed;
-		internal void Finish() { doneValue = true; completed?.Invoke(this); }
+		internal void Finish() { doneValue = true; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

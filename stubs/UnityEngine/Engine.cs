@@ -307,9 +307,9 @@ namespace UnityEngine
 			c.destroyed = true;
 		}
 
-		static void ProcessDestroys(bool all)
+		static void ProcessDestroys()
 		{
-			var due = destroyQueue.Where(d => all || d.at <= Time.time).ToList();
+			var due = destroyQueue.Where(d => d.at <= Time.time).ToList();
 			destroyQueue.RemoveAll(d => due.Contains(d));
 			foreach (var d in due) DestroyNow(d.obj);
 		}
@@ -575,8 +575,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
 			RunCoroutines(true);
-			ProcessDestroys(false);
-			Input.EndFrame();
+			ProcessDestroys();
 		}
 
 		// Drops every object, timer and scene: a fresh player, for tests.
