@@ -114,6 +114,8 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
             infoScript.SetInfomation_ComeBack(() => UniqueObject<OdekakeResultManager>.instance.InitResult(), () => UniqueObject<OdekakeResultManager>.instance.SetMemoryWindow_First());
         }
 
+        UniqueObject<GameManager>.instance.resultCoin = 0;
+        UniqueObject<GameManager>.instance.resultLotteryTicket = 0;
         UniqueObject<OdekakeResultManager>.instance.isResultEnd = false;
         odekakeResultWait = false;
         UniqueObject<CharacterManager>.instance.SetMago();

@@ -111,6 +111,8 @@ public class ViewObserver_NightEvent : MonoBehaviour {
             OdekakeManager.instance.CreateEventLog_Night();
         }
 
+        GameManager.instance.resultCoin = 0;
+        GameManager.instance.resultLotteryTicket = 0;
         OdekakeResultManager.instance.isResultEnd = false;
         OdekakeResultManager.instance.isNight = true;
         clockGrpObj.transform.localPosition = clockGrpInitPos;

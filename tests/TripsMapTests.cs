@@ -42,10 +42,10 @@ public class TripsMapTests
 		Assert.True(Shown("Canvas-information/DocumentRoot/SECTION_comeBack"));
 	}
 
-	// Plays the result chain as a player does: close buttons where the window has one, taps elsewhere. Returns the windows it met.
-	static HashSet<string> Result(Play p)
+	// Plays the result chain as a player does: close buttons where the window has one, taps elsewhere. Returns the windows it met, one entry a step.
+	static List<string> Result(Play p)
 	{
-		var seen = new HashSet<string>();
+		var seen = new List<string>();
 		for (int i = 0; i < 60 && (!OdekakeResultManager.instance.isResultEnd || Shown("Canvas-putBackItem") || i == 0); i++)
 		{
 			foreach (string w in new[] { "Canvas-informationMemory", "Canvas-memory", "Canvas-story", "Canvas-slideCollection", "Canvas-itemPopup", "Canvas-reward", "Canvas-putBackItem" }) if (Shown(w)) seen.Add(w);
@@ -73,7 +73,7 @@ public class TripsMapTests
 		int coins = GameManager.instance.nowCoin, lunch = ItemManager.instance.GetItemNumberFromID(Lunch);
 		ComeBack(p);
 		Assert.True(Shown("Canvas-BG_Char/Mago"));
-		HashSet<string> seen = Result(p);
+		HashSet<string> seen = Result(p).ToHashSet();
 		Assert.Subset(seen, new HashSet<string> { "Canvas-informationMemory", "Canvas-memory", "Canvas-story", "Canvas-slideCollection", "Canvas-itemPopup", "Canvas-reward", "Canvas-putBackItem" });
 		Assert.Equal(lunch + 1, ItemManager.instance.GetItemNumberFromID(Lunch));
 		Assert.True(GameManager.instance.nowCoin > coins);
@@ -230,5 +230,18 @@ public class TripsMapTests
 		Assert.True(Shown("Canvas-information/DocumentRoot/SECTION_comeBack"));
 		Assert.Contains("Canvas-memory", Result(p));
 		Assert.True(OdekakeManager.instance.isView[11]);
+		// A second trip, quit as the boy comes back: the chain starts again with the same coins and tickets, its stories, and a reward window a place.
+		Pack(p, (4, Home), (5, Home));
+		GoOut(p);
+		ComeBack(p);
+		var wallet = (GameManager.instance.nowCoin, GameManager.instance.nowLotteryTicket);
+		string[] stories = OdekakeManager.instance.storyEventParam.Select(s => s?.CHARA + s?.STORY_ID).ToArray();
+		int places = OdekakeManager.instance.odekakeEventList.Count;
+		Assert.NotEmpty(stories[1]);
+		p.Restart();
+		p.Enter();
+		Assert.Equal(wallet, (GameManager.instance.nowCoin, GameManager.instance.nowLotteryTicket));
+		Assert.Equal(stories, OdekakeManager.instance.storyEventParam.Select(s => s?.CHARA + s?.STORY_ID));
+		Assert.Equal(places, Result(p).Count(w => w == "Canvas-reward"));
 	}
 }

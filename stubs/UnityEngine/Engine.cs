@@ -117,8 +117,17 @@ namespace UnityEngine
 				{
 					if (mb.destroyed || !o.activeInHierarchy) continue;
 					if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
-					if (mb.enabledValue && !mb.enabledCalled && !mb.destroyed && o.activeInHierarchy) { mb.enabledCalled = true; Call(mb, "OnEnable"); }
+					if (mb.enabledValue && !mb.enabledCalled && !mb.destroyed && o.activeInHierarchy) Enable(mb);
 				}
+		}
+
+		// A behaviour enabled during the update phase (click handling included) gets its first Update in the next frame.
+		static bool updating;
+		static void Enable(MonoBehaviour mb)
+		{
+			mb.enabledCalled = true;
+			if (updating) mb.enabledFrame = Time.frameCount;
+			Call(mb, "OnEnable");
 		}
 
 		static void DeactivateTree(GameObject g)
@@ -147,7 +156,7 @@ namespace UnityEngine
 			if (b.enabledValue == value) return;
 			b.enabledValue = value;
 			if (!(b is MonoBehaviour mb) || b.gameObject == null || !Live(b.gameObject) || !mb.awoken || !b.gameObject.activeInHierarchy) return;
-			if (value && !mb.enabledCalled) { mb.enabledCalled = true; Call(mb, "OnEnable"); }
+			if (value && !mb.enabledCalled) Enable(mb);
 			else if (!value && mb.enabledCalled) { mb.enabledCalled = false; Call(mb, "OnDisable"); }
 		}
 
@@ -167,7 +176,7 @@ namespace UnityEngine
 				if (Live(g) && g.activeInHierarchy)
 				{
 					mb.awoken = true; Call(mb, "Awake");
-					if (mb.enabledValue && !mb.destroyed && g.activeInHierarchy) { mb.enabledCalled = true; Call(mb, "OnEnable"); }
+					if (mb.enabledValue && !mb.destroyed && g.activeInHierarchy) Enable(mb);
 				}
 			}
 			return c;
@@ -565,9 +574,11 @@ namespace UnityEngine
 				if (op.allowSceneActivation) { pendingLoads.Remove(op); op.activate(); op.Finish(); }
 			RunStarts();
 			Action early = earlyUpdate; earlyUpdate = null;
+			updating = true;
 			try { early?.Invoke(); } catch (Exception e) { LogException(e); }
 			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, "Update");
+				if (mb.started && !mb.destroyed && mb.isActiveAndEnabled && mb.enabledFrame != Time.frameCount) Call(mb, "Update");
+			updating = false;
 			RunInvokes();
 			RunCoroutines(false);
 			try { onFrame?.Invoke(); } catch (Exception e) { LogException(e); }
