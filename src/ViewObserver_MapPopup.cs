@@ -389,6 +389,10 @@ public class ViewObserver_MapPopup : MonoBehaviour
                 mapIconBgImage.sprite = bgRankSprite[3];
             }
         }
+        else
+        {
+            mapIconBgImage.sprite = bgRankSprite[0];
+        }
 
         for (int i = 0; i < UniqueObject<OdekakeManager>.instance.odekakeEventParamList.param.Count; i++)
         {

@@ -36,6 +36,11 @@ public class MenusDebugTests
 		using var p = Play.Played();
 		Assert.Null(Play.Find("Canvas-Debug"));
 		p.Click(Icons + "BUTTON_option");
+		Assert.Equal("もどる", Play.Text(Icons + "BUTTON_option/TEXT_name"));
+		p.Click(Icons + "BUTTON_option");
+		Assert.Null(Play.Find("Canvas-option"));
+		Assert.Equal("オプション", Play.Text(Icons + "BUTTON_option/TEXT_name"));
+		p.Click(Icons + "BUTTON_option");
 		p.Click(Opt + "SECTION_bgm/SECTION_on/BUTTON_on");
 		Assert.Equal("", Host.Bgm());
 		Assert.NotNull(Play.Find(Opt + "SECTION_bgm/SECTION_off/BUTTON_off"));

@@ -120,8 +120,14 @@ public class TripsMapTests
 		Assert.Equal("学校の裏山の思い出1", Play.Text("Canvas-memory/DocumentRoot/TEXT_title"));
 		p.Click("Canvas-memory/DocumentRoot/BUTTON_close");
 		Assert.False(Shown("Canvas-memory"));
+		Assert.Equal("map_rank1", Play.Find(Popup + "image_iconBg").GetComponent<Image>().sprite.name);
 		p.Click(Popup + "image_closeTapField");
 		Assert.False(Shown("Canvas-mapPopup"));
+		// A found place with no completed event: its popup shows rank 0, not the rank of the popup before.
+		string found = Enumerable.Range(0, 13).Select(i => Map + "place" + i.ToString("D2")).First(m => Shown(m + "/image_name") && OdekakeManager.instance.GetCompleteCount(Play.Text(m + "/image_name/TEXT_name")) == 0);
+		p.Click(found + "/image_icon");
+		Assert.Equal("map_rank0", Play.Find(Popup + "image_iconBg").GetComponent<Image>().sprite.name);
+		p.Click(Popup + "image_closeTapField");
 		p.Click("ViewObserver_GlobalIcon/DocumentRoot/BUTTON_map");
 		Assert.False(Shown("Canvas-map"));
 		Assert.Empty(Engine.exceptions);

@@ -8,7 +8,8 @@ public static partial class MainScene
 {
 	static partial void BuildMenusDebug()
 	{
-		Prefabs.OptionCanvas(null).Hide();
+		// In the game the option window leaves the global icons free, as the shop and bag windows do: its icon closes it again.
+		Prefabs.OptionCanvas(null).Hide().transform.Find("DocumentRoot/image_bg").gameObject.Box(0, 60, 2000, 1200);
 
 		GameObject sns = Node(null, "SnsManager", typeof(SnsManager), typeof(ScreenShot), typeof(PostSNS));
 		sns.GetComponent<SnsManager>().Set("screenShot", sns.GetComponent<ScreenShot>()).Set("postSNS", sns.GetComponent<PostSNS>());
