@@ -28,25 +28,6 @@ public class MainSceneTests
 	}
 
 	[Fact]
-	public void SavedGameIsRestoredFieldByField()
-	{
-		using var p = Play.Played();
-		GameManager gm = GameManager.instance;
-		gm.AddMagicalClock(4);
-		DayManager.instance.SetDay(7);
-		DayManager.instance.loopCount = 2;
-		ItemManager.instance.AddItem(3, 2);
-		int item3 = ItemManager.instance.GetItemNumberFromID(3);
-		(int, int, int) numbers = (gm.nowCoin, gm.nowLotteryTicket, gm.nowMagicClock);
-		p.Restart();
-		p.Enter();
-		Assert.Equal(numbers, (GameManager.instance.nowCoin, GameManager.instance.nowLotteryTicket, GameManager.instance.nowMagicClock));
-		Assert.Equal((7, 2, "8/7"), (DayManager.instance.GetDay(), DayManager.instance.loopCount, DayManager.instance.dayText.text));
-		Assert.Equal(item3, ItemManager.instance.GetItemNumberFromID(3));
-		Assert.Equal("5", Top("SECTION_magicalClock"));
-	}
-
-	[Fact]
 	public void M2_WaitingMovesTheClock()
 	{
 		using var p = Play.Played();

@@ -98,9 +98,6 @@ public class MenusDebugTests
 		Entry(p, "VIP : ON");
 		Assert.True(p.Logged("Store: purchase vip not paid"));
 		Assert.False(VIPManager.instance.isVip);
-		VIPManager.instance.isVip = true;
-		Entry(p, "VIP : OFF");
-		Assert.False(VIPManager.instance.isVip);
 		var before = (Gm.nowMagicClock, Gm.nowCoin, Gm.nowLotteryTicket);
 		Entry(p, "魔法の時計追加");
 		Entry(p, "お金増やす");
@@ -222,29 +219,37 @@ public class MenusDebugTests
 		Assert.True(Shows("そーすけがおでかけから帰ってきました"));
 	}
 
-	[Fact]
-	public void AStorePurchaseRefusedLeavesVipOffAndAPaidOneMakesThePlayerVip()
+	// The VIP purchase as a player makes it (the debug entry VIP : ON calls VIPManager.BuyVip), the store answering paid for this test alone; the list is closed again.
+	static void BuyVip(Play p)
 	{
-		using var p = Play.Played(true);
 		OpenDebugMenu(p);
-		Entry(p, "VIP : ON");
-		Assert.False(VIPManager.instance.isVip);
-		Assert.NotEqual("∞", Play.Text("Canvas-top/DocumentRoot/SECTION_magicalClock/TEXT_num"));
 		Billing.Store.answer = id => true;
 		try { Entry(p, "VIP : ON"); }
 		finally { Billing.Store.answer = id => false; }
 		Assert.True(VIPManager.instance.isVip);
+		p.Click(Dbg + "BUTTON_debug");
+	}
+
+	[Fact]
+	public void APaidStorePurchaseMakesThePlayerVipUntilTheDebugEntryTurnsItOff()
+	{
+		using var p = Play.Played(true);
+		Assert.NotEqual("∞", Play.Text("Canvas-top/DocumentRoot/SECTION_magicalClock/TEXT_num"));
+		BuyVip(p);
 		Assert.Equal("∞", Play.Text("Canvas-top/DocumentRoot/SECTION_magicalClock/TEXT_num"));
 		p.Restart(true);
 		p.Enter();
 		Assert.True(VIPManager.instance.isVip);
+		OpenDebugMenu(p);
+		Entry(p, "VIP : OFF");
+		Assert.False(VIPManager.instance.isVip);
 	}
 
 	[Fact]
 	public void VipMultipliesAVisitorsDropsAndKeepsTheMagicalClocks()
 	{
-		using var p = Play.Played();
-		VIPManager.instance.isVip = true;
+		using var p = Play.Played(true);
+		BuyVip(p);
 		for (int i = 0; i < 20 && Play.Find("Canvas-BG_Char/Root/Chara(Clone)") == null; i++) p.Wait(5);
 		Chara c = Play.Find("Canvas-BG_Char/Root/Chara(Clone)").GetComponent<Chara>();
 		int drop = CharacterManager.instance.charaParamList.param[c.myCharaId].DROP_COIN_NUM;

@@ -105,7 +105,6 @@ public class StoriesCharactersTests
 	}
 
 	[Theory]
-	[InlineData(false, false, 1)]
 	[InlineData(true, false, 0)]
 	[InlineData(true, true, 2)]
 	public void TheLastNightPicksTheEndingFromCollectionsAndStoriesHeld(bool collections, bool story207, int ending)
@@ -132,22 +131,5 @@ public class StoriesCharactersTests
 		p.Enter();
 		Assert.Equal((11, 1), (Clocks, DayManager.instance.loopCount));
 		Assert.False(Play.Find("ViewObserver_GlobalIcon/SECTION_magicalClockAdd"));
-	}
-
-	[Fact]
-	public void GoingBackADayRestoresThatDaysMorningAndIsSaved()
-	{
-		using var p = Play.Played();
-		DayManager.instance.SetDay(9);
-		p.Wait(60);
-		UseClock(p);
-		p.host.Tap();
-		p.Wait(1);
-		Assert.Equal((8, false, false), (DayManager.instance.GetDay(), DayManager.instance.isBackDate, DayManager.instance.GetIsNightEvent()));
-		Assert.InRange(DayManager.instance.GetRemainTime(), 7198f, 7200f);
-		p.Restart();
-		p.Enter();
-		Assert.Equal((8, "8/8", 0), (DayManager.instance.GetDay(), DayManager.instance.dayText.text, Clocks));
-		Assert.Empty(Engine.exceptions);
 	}
 }

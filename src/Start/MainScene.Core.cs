@@ -59,7 +59,6 @@ public static partial class MainScene
 		for (int i = 0; i < 5; i++)
 		{
 			Button b = Btn(icons, "DocumentRoot/BUTTON_" + iconNames[i], -300 + i * 150, -600, 130, 110);
-			b.targetGraphic = b.GetComponent<Image>();
 			b.image.sprite = Asset<Sprite>("globalIcon_" + iconNames[i]);
 			glob.normalImage[i] = b.image.sprite;
 			glob.textList[i] = Txt(b.gameObject, "TEXT_name", iconTexts[i]).gameObject.Box(0, 30, 0, 0);

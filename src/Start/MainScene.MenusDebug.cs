@@ -52,9 +52,4 @@ public static partial class MainScene
 		Node(null, "Canvas-kakin/DocumentRoot/SECTION_vip");
 		Node(null, "Canvas-kakin", typeof(Canvas)).Hide();
 	}
-
-	static partial void WireMenusDebug()
-	{
-		Get<OdekakeManager>().adViewObserver = Get<windowAd_ViewObserver>();
-	}
 }

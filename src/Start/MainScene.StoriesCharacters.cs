@@ -86,7 +86,6 @@ public static partial class MainScene
 		Img(snode, "SECTION_place/image_place");
 		snode.Hide();
 		Button[] ends = { Btn(pdoc, "BUTTON_goodEnd", -220, 220, 200, 70), Btn(pdoc, "BUTTON_goodVer2End", 0, 220, 200, 70), Btn(pdoc, "BUTTON_normalEnd", 220, 220, 200, 70) };
-		foreach (Button b in ends) b.targetGraphic = b.GetComponent<Image>();
 		Node(popup, "ViewObserver_CharacterPopup", typeof(MenuViewUtility), typeof(ViewObserver_CharacterPopup)).GetComponent<ViewObserver_CharacterPopup>()
 			.Set("copyObj", snode).Set("charaImage", Img(pdoc, "image_chara").gameObject.Box(-180, 400, 200, 200).GetComponent<Image>())
 			.Set("nameText", Txt(pdoc, "TEXT_name").gameObject.Box(100, 460, 300, 50).GetComponent<Text>()).Set("storyNumText", Txt(pdoc, "TEXT_storyNum").gameObject.Box(100, 410, 300, 40).GetComponent<Text>())
@@ -138,7 +137,7 @@ public static partial class MainScene
 	static partial void WireStoriesCharacters()
 	{
 		Get<ViewObserver_Character>().slideLandScript = Get<ViewObserver_SlideLand>();
-		Get<EndingStoryManager>().CreateConfettiPrefab = Get<ViewObserver_Kuji>()?.CreateConfettiPrefab;
+		Get<EndingStoryManager>().CreateConfettiPrefab = Get<ViewObserver_Kuji>().CreateConfettiPrefab;
 		// The magical clock: pressing the count on the top bar uses one (ViewObserver_Top.UseMagicalClock); the top right corner while the count has no place.
 		ViewObserver_Top top = Get<ViewObserver_Top>();
 		Transform count = top.magicalClockText.transform;

@@ -177,11 +177,11 @@ public static partial class MainScene
 	static partial void WireTripsMap()
 	{
 		Get<OdekakeManager>().Set("adViewObserver", Get<windowAd_ViewObserver>())
-			.Set("canvasList", new Component[] { Get<ViewObserver_Bag>(), Get<ViewObserver_Story>() }.Where(v => v != null).Select(v => v.GetComponentInParent<Canvas>(true)).ToArray());
-		Get<OdekakeResultManager>().Set("storyScript", Get<StoryManager>()?.storyScript ?? Get<ViewObserver_Story>());
+			.Set("canvasList", new Component[] { Get<ViewObserver_Bag>(), Get<ViewObserver_Story>() }.Select(v => v.GetComponentInParent<Canvas>(true)).ToArray());
+		Get<OdekakeResultManager>().Set("storyScript", Get<StoryManager>().storyScript);
 		Get<TutorialManager>().Set("bagScript", Get<ViewObserver_Bag>()).Set("bagPopupScript", Get<ViewObserver_BagPopup>());
-		GameObject confetti = Get<ViewObserver_Kuji>()?.CreateConfettiPrefab;
+		GameObject confetti = Get<ViewObserver_Kuji>().CreateConfettiPrefab;
 		Get<ViewObserver_SlideCollection>().Set("confettiPrefab", confetti);
-		Get<ViewObserver_SlideLand>().Set("confettiPrefab", confetti).Set("charaCanvas", Get<ViewObserver_Character>()?.GetComponentInParent<Canvas>(true).gameObject);
+		Get<ViewObserver_SlideLand>().Set("confettiPrefab", confetti).Set("charaCanvas", Get<ViewObserver_Character>().GetComponentInParent<Canvas>(true).gameObject);
 	}
 }

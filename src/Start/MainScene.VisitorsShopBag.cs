@@ -189,9 +189,9 @@ public static partial class MainScene
 	static partial void WireVisitorsShopBag()
 	{
 		CharacterManager cm = Get<CharacterManager>();
-		cm.uncle = Get<Uncle_Aunt>()?.gameObject;
+		cm.uncle = Get<Uncle_Aunt>().gameObject;
 		// Windows that no menu count covers: visitors under them take no taps (OnMouseOver passes through the UI).
-		cm.openCheckCanvasObj = new[] { Get<ViewObserver_Information>()?.transform.parent.gameObject, Get<DayManager>()?.nightCanvas?.gameObject,
-			Get<ViewObserver_Story>()?.transform.parent.gameObject, Get<OptionViewObserver>()?.GetComponentInParent<Canvas>(true).gameObject }.Where(g => g != null).ToArray();
+		cm.openCheckCanvasObj = new[] { Get<ViewObserver_Information>().transform.parent.gameObject, Get<DayManager>().nightCanvas.gameObject,
+			Get<ViewObserver_Story>().transform.parent.gameObject, Get<OptionViewObserver>().GetComponentInParent<Canvas>(true).gameObject };
 	}
 }

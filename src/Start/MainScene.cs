@@ -18,7 +18,6 @@ public static partial class MainScene
 		WireTripsMap();
 		WireKuji();
 		WireStoriesCharacters();
-		WireMenusDebug();
 	}
 
 	// An object of the scene by type, hidden ones too: for joining the parts.
@@ -38,5 +37,4 @@ public static partial class MainScene
 	static partial void WireTripsMap();
 	static partial void WireKuji();
 	static partial void WireStoriesCharacters();
-	static partial void WireMenusDebug();
 }

@@ -104,7 +104,6 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip c) { lastOneShot = c; }
 		public void PlayOneShot(AudioClip c, float volumeScale) { lastOneShot = c; }
 	}
-	public class AudioListener : Behaviour { public static float volume { get; set; } = 1f; public static bool pause { get; set; } }
 
 	public sealed class Canvas : Behaviour
 	{
@@ -153,7 +152,6 @@ namespace UnityEngine
 		public bool flipX { get; set; }
 		public Vector2 size { get; set; } = Vector2.one;
 	}
-	public class MeshRenderer : Renderer { }
 
 	public class Collider2D : Behaviour
 	{
@@ -167,11 +165,6 @@ namespace UnityEngine
 	{
 		public Vector2 size { get; set; } = Vector2.one;
 		internal override Rect Area() => new Rect(-size.x / 2, -size.y / 2, size.x, size.y);
-	}
-	public sealed class CircleCollider2D : Collider2D
-	{
-		public float radius { get; set; } = 0.5f;
-		internal override Rect Area() => new Rect(-radius, -radius, radius * 2, radius * 2);
 	}
 	public sealed class PolygonCollider2D : Collider2D
 	{
@@ -198,7 +191,6 @@ namespace UnityEngine
 		public static Collider2D OverlapPoint(Vector2 point) => At(point, DefaultRaycastLayers).FirstOrDefault();
 		public static Collider2D OverlapPoint(Vector2 point, int layerMask) => At(point, layerMask).FirstOrDefault();
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers);
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			Collider2D c = At(origin, layerMask).FirstOrDefault();
@@ -219,16 +211,10 @@ namespace UnityEngine.U2D
 
 namespace UnityEngine.Assertions
 {
-	public static class Assert
-	{
-		public static void IsTrue(bool condition, string message = null) { if (!condition) throw new AssertionException(message ?? "Assertion failed"); }
-		public static void IsNull(object value, string message = null) => IsTrue(value == null || (value is Object o && o == null), message);
-		public static void AreEqual<T>(T expected, T actual, string message = null) => IsTrue(Equals(expected, actual), message);
-	}
-	public class AssertionException : Exception { public AssertionException(string message) : base(message) { } }
+	public static class Assert { }
 }
 
 namespace UnityEngine.Rendering
 {
-	public sealed class SortingGroup : Behaviour { public int sortingOrder { get; set; } public string sortingLayerName { get; set; } = "Default"; }
+	public sealed class SortingGroup : Behaviour { }
 }

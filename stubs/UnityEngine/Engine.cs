@@ -93,11 +93,10 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in behaviours.ToArray()) if (!mb.destroyed && !mb.gameObject.isPrefab && mb.isActiveAndEnabled) Call(mb, message, args);
 		}
 
-		internal static void SendMessage(GameObject g, string name, object value, bool broadcast)
+		internal static void SendMessage(GameObject g, string name, object value)
 		{
-			foreach (GameObject o in broadcast ? Descendants(g, false) : new[] { g })
-				foreach (MonoBehaviour mb in o.GetComponents<MonoBehaviour>())
-					if (!Call(mb, name, value)) Call(mb, name);
+			foreach (MonoBehaviour mb in g.GetComponents<MonoBehaviour>())
+				if (!Call(mb, name, value)) Call(mb, name);
 		}
 
 		// ---------- lifecycle ----------
@@ -217,20 +216,6 @@ namespace UnityEngine
 		}
 
 		static void SetScene(GameObject g, SceneData s) { foreach (GameObject d in Descendants(g, true)) d.sceneData = s; }
-
-		internal static void SetSiblingIndex(Transform t, int index)
-		{
-			if (t.parentValue != null)
-			{
-				List<Transform> list = t.parentValue.children;
-				list.Remove(t); list.Insert(Math.Max(0, Math.Min(index, list.Count)), t);
-			}
-			else
-			{
-				List<GameObject> list = t.gameObject.sceneData.roots;
-				list.Remove(t.gameObject); list.Insert(Math.Max(0, Math.Min(index, list.Count)), t.gameObject);
-			}
-		}
 
 		internal static IEnumerable<GameObject> Descendants(GameObject g, bool includeInactive)
 		{
@@ -480,11 +465,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour mb, Func<Coroutine, bool> which)
-		{
-			foreach (Coroutine c in coroutines.Where(c => c.owner == mb && which(c)).ToList()) { c.done = true; coroutines.Remove(c); }
-		}
-
 		static void Step(Coroutine co)
 		{
 			co.waiting = null;
@@ -518,8 +498,6 @@ namespace UnityEngine
 		}
 
 		internal static void Invoke(MonoBehaviour mb, string method, float time, float repeat) => invokes.Add(new InvokeEntry { mb = mb, method = method, at = Time.time + time, repeat = repeat });
-		internal static void CancelInvoke(MonoBehaviour mb, string method) => invokes.RemoveAll(i => i.mb == mb && (method == null || i.method == method));
-		internal static bool IsInvoking(MonoBehaviour mb, string method) => invokes.Any(i => i.mb == mb && (method == null || i.method == method));
 
 		static void RunInvokes()
 		{

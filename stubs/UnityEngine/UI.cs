@@ -265,10 +265,8 @@ namespace UnityEngine.UI
 
 	public class GridLayoutGroup : LayoutGroup
 	{
-		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
 		public Vector2 spacing { get; set; } = Vector2.zero;
 		public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
-		public Constraint constraint { get; set; } = Constraint.FixedColumnCount;
 		public int constraintCount { get; set; } = 3;
 
 		protected override Vector3 Place(int index, RectTransform child)
