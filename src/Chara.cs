@@ -13,7 +13,7 @@ public class Chara : MonoBehaviour {
 	/// <summary>
 	/// アニメーション用のシーケンス
 	/// </summary>
-	private Sequences sequence;
+	private Sequence sequence;
 
 	public GameObject commentPrefab;
     public SpriteRenderer spriteRebderer;
@@ -85,7 +85,7 @@ public class Chara : MonoBehaviour {
                 .SetEase(Ease.Linear)
                 .OnComplete(() => {
                     if (myCharaId == 12) {
-                        Sequence sequence = DOTween.Sequence();
+                        sequence = DOTween.Sequence();
 
                         sequence.Append(spriteRebderer.DOFade(0.8f, 1));
                         sequence.Append(spriteRebderer.DOFade(1, 1));
@@ -96,7 +96,7 @@ public class Chara : MonoBehaviour {
                 });
         } else {
             if (myCharaId == 12) {
-                Sequence sequence = DOTween.Sequence();
+                sequence = DOTween.Sequence();
 
                 sequence.Append(spriteRebderer.DOFade(0.8f, 1));
                 sequence.Append(spriteRebderer.DOFade(1, 1));
@@ -154,9 +154,9 @@ public class Chara : MonoBehaviour {
 		int charId = myCharaId;
 		if (isMob == true) {
 			if (isMan == true) {
-				charId = 15;
-			} else {
 				charId = 16;
+			} else {
+				charId = 15;
 			}
 		}
 		// 選ばれる可能性がある分だけ、抽選に参加させる
@@ -189,7 +189,7 @@ public class Chara : MonoBehaviour {
 		}
 
 		Destroy(GetComponent<BoxCollider2D>());
-		sequence.DOKill(false);
+		sequence.Kill(false);
 		spriteRebderer.DOFade(0, 0.2f)
 							.SetEase(Ease.Linear)
 							.OnComplete(() => {

@@ -224,7 +224,7 @@ public class CharacterManager : UniqueObject<CharacterManager>
 	public void CreateChara(bool isLoad = false)
 	{
 		//最大数より多い場合はスルー
-		if(UniqueObject<ConstantParam>.instance.GetIntValue("createCustomerMax") < GetNowCreateChraNum())
+		if(UniqueObject<ConstantParam>.instance.GetIntValue("createCustomerMax") <= GetNowCreateChraNum())
 		{
 			return;
 		}

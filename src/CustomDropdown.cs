@@ -2,8 +2,8 @@
  * A Dropdown whose opened list draws above other canvases. Each frame it looks for the Dropdown
  * List child that the base class creates when the dropdown opens. The first time that child
  * appears, it gives the child's Canvas sorting order 3000 on the UI layer, grows the viewport to
- * the content height and registers OnValueChanged. DestroyDropdownList clears the flag so the next
- * opened list gets the same treatment.
+ * the content height and registers OnValueChanged. DestroyDropdownList clears the flag and the
+ * listener so the next opened list gets the same treatment.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -48,6 +48,7 @@ public class CustomDropdown : Dropdown
 		base.DestroyDropdownList(dropdownList);
         //初期化済フラグを落とす
         this._isInitializedDropdownList = false;
+        this.onValueChanged.RemoveListener(OnValueChanged);
 	}
 
     //SortingOrder初期化済フラグ

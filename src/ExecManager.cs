@@ -34,7 +34,8 @@ public class ExecManager : MonoBehaviour {
         public float totalTime; //totalSignTime 実行余り時間
         /// <summary>
         /// elapsedTime only grows and is capped at the durationTime total. duration holds that same
-        /// total once Init has run, and a non-loop run stops in Update when elapsedTime reaches it.
+        /// total once Init has run, and a non-loop run stops in Update when elapsedTime reaches it and
+        /// no span is left due.
         /// </summary>
         public float elapsedTime;
         public float duration;
@@ -85,9 +86,9 @@ public class ExecManager : MonoBehaviour {
     void execMain(bool runtime = true) {
         //もし残り時間がなくなったら、処理を抜ける
         if (runtime && !nowParam.isLoop) {
-            // Only the Update path ends a non-loop run by elapsed time. The Load path, with
-            // runtime false, skips this check and relies on totalTime.
-            if (nowParam.elapsedTime >= nowParam.duration) {
+            // Only the Update path ends a non-loop run by elapsed time, once no span is due. The
+            // Load path, with runtime false, skips this check and relies on totalTime.
+            if (nowParam.elapsedTime >= nowParam.duration && nowParam.time < nowParam.execSpan) {
                 Finish();
                 return;
             }

@@ -86,7 +86,7 @@ public class GameManager : UniqueObject<GameManager>
     {
         if (GameObject.Find("Canvas-kakin/DocumentRoot/SECTION_vip") == null)
         {
-            return true;
+            return GameObject.Find("Canvas-windowAd/DocumentRoot/SECTION_windowAd") == null;
         }
         else
         {

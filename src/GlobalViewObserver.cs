@@ -115,18 +115,18 @@ public class GlobalViewObserver : MonoBehaviour {
 		for (int i = 0; i < normalImage.Length; ++i){
 			float y = baseYPosition;
 			if (i == index) {
-				iconList [i].refIcon.GetComponent<Button>().targetGraphic.gameObject.GetComponent<Image>().sprite = pressedImage;
+				if (iconList [i].refIcon != null) iconList [i].refIcon.GetComponent<Button>().targetGraphic.gameObject.GetComponent<Image>().sprite = pressedImage;
 				y = 53f;
 
 				textList [i].GetComponent<Text> ().text = UniqueObject<LocalizeManager>.instance.GetString ("globalIcon_TEXT_Back");
 			} else {
-				iconList [i].refIcon.GetComponent<Button>().targetGraphic.gameObject.GetComponent<Image>().sprite = normalImage [i];
+				if (iconList [i].refIcon != null) iconList [i].refIcon.GetComponent<Button>().targetGraphic.gameObject.GetComponent<Image>().sprite = normalImage [i];
 				textList [i].GetComponent<Text> ().text = baseText [i];
 			}
 
-			if (iconList [index].activateCanvas.gameObject.activeSelf) {
+			if (iconList [index].activateCanvas != null && iconList [index].activateCanvas.gameObject.activeSelf) {
 				y = baseYPosition;
-				iconList [i].refIcon.GetComponent<Button>().targetGraphic.gameObject.GetComponent<Image>().sprite = normalImage [i];
+				if (iconList [i].refIcon != null) iconList [i].refIcon.GetComponent<Button>().targetGraphic.gameObject.GetComponent<Image>().sprite = normalImage [i];
 				textList [i].GetComponent<Text> ().text = baseText [i];
 			}
 

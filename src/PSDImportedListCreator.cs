@@ -41,8 +41,8 @@ public abstract class PSDImportedListCreator<TNode, TView, TData> : MonoBehaviou
 	protected bool _isEnableAlphaActivate = false;
 
 	/// <summary>
-	/// True once CreatePoolObjects has made at least one pooled clone. This decides whether
-	/// UpdateScrollView destroys old nodes or reuses them.
+	/// True once CreatePoolObjects has made at least one pooled clone. UpdateScrollView reuses
+	/// pooled clones and destroys the other old nodes.
 	/// </summary>
 	public bool isExistPool { get { return this._listNodePool.Count != 0; } }
 
@@ -174,17 +174,14 @@ public abstract class PSDImportedListCreator<TNode, TView, TData> : MonoBehaviou
 			return false;
 
 		//もし受け継いでいる表示プールにもうでないよーのものがあったら消去
-		if (!isExistPool)
+		// Every old node that is not a pool entry is destroyed and the list is rebuilt from
+		// scratch; pool entries are kept and reused.
+		foreach (var user in this._listNodes)
 		{
-			// Without a pool, every old node is destroyed and the list is rebuilt from scratch.
-			// With a pool, old nodes are kept and the pool entries are reused.
-			foreach (var user in this._listNodes)
-			{
-				Utils.SafeDestroyImmediate(user);
-			}
-			//全消去
-			this._listNodes.Clear();
+			if (!this._listNodePool.Contains(user)) Utils.SafeDestroyImmediate(user);
 		}
+		//全消去
+		this._listNodes.Clear();
 
 		//表示要素を生成
 		CreateScrollView();

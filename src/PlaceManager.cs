@@ -65,12 +65,12 @@ public class PlaceManager : UniqueObject<PlaceManager>
                 {
                     if (isHome(workParamList.param[i].PLACE))
                     {
-                        count+= placeOdekakeEventCount[i];
+                        count = Math.Max(count, 0) + placeOdekakeEventCount[i];
                     }
                 }
-                else
+                else if (placeName == workParamList.param[i].PLACE)
                 {
-                    count = placeOdekakeEventCount[i + 3];
+                    count = placeOdekakeEventCount[i];
                     break;
                 }
             }

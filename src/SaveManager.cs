@@ -181,6 +181,7 @@ public class SaveManager : UniqueObject<SaveManager>
         if (!PlayerPrefs.HasKey(name))
         {
             Debug.Log("存在しないセーブデータです : " + name);
+            return;
         }
 
         var tmp = PlayerPrefs.GetString(name);

@@ -120,8 +120,8 @@ public class SoundManager : UniqueObject<SoundManager>
 
 	void ResetChangeBGM()
 	{
-		// Cancels a crossfade by stopping the incoming source; the current source keeps whatever
-		// volume it had reached.
+		// Ends a crossfade at once: the outgoing source stops and the incoming one, which holds
+		// nowBGM, becomes the current source at full volume.
 		if ( isBGMChange )
 		{
 			isBGMChange = false;
@@ -130,7 +130,9 @@ public class SoundManager : UniqueObject<SoundManager>
 			{
 				prevBGMIndex = 1;
 			}
-			sourceBGM[ prevBGMIndex ].Stop();
+			sourceBGM[ currentBGMIndex ].Stop();
+			currentBGMIndex = prevBGMIndex;
+			sourceBGM[ currentBGMIndex ].volume = 1.0f;
 		}
 	}
 

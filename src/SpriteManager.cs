@@ -53,7 +53,7 @@ public class SpriteManager : UniqueObject<SpriteManager>
                 for (int i = 0; i < GetAnimationNum(animParam); i++)
                 {
                     tmpAnimData.indexList.Add(System.Convert.ToInt32(animParam[i * 2 + 1]) - 1);
-                    tmpAnimData.spanList.Add((float)System.Convert.ToDouble(animParam[i * 2 + 2]));
+                    tmpAnimData.spanList.Add((float)System.Convert.ToDouble(animParam[i * 2 + 2], System.Globalization.CultureInfo.InvariantCulture));
                 }
                 tmpAnimData.spriteList = new List<Sprite>();
                 int max = -1;

@@ -68,7 +68,7 @@ public class TimeManager : UniqueObject<TimeManager>
 	public double GetElapseSec(long from)
 	{
 		//1秒は10,000,000tick
-		double totalSec = (DateTime.Now.Ticks - from) / 10000000;
+		double totalSec = (DateTime.Now.Ticks - from) / 10000000.0;
 
 		if (Debug.isDebugBuild == true)
 		{

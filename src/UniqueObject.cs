@@ -1,8 +1,8 @@
 /*
  * Gives each derived type T its own static instance, since statics are separate per closed generic
- * type. The instance getter falls back to FindObjectOfType and marks the type initialized. Awake
- * registers the first object, removes a later duplicate component, and runs OnAwake only while
- * that flag is still false.
+ * type. The instance getter falls back to FindObjectOfType. Awake registers the first object,
+ * removes a later duplicate component, and runs OnAwake only while the type's init flag is still
+ * false, then sets it.
  */
 using UnityEngine;
 
@@ -20,7 +20,6 @@ public abstract class UniqueObject<T> : MonoBehaviour where T : UniqueObject<T>
 				_instance = (T) FindObjectOfType(typeof(T));
 			}
 
-			isInitUniqueObject = true;
 			return _instance;
 		}
 	}
@@ -37,6 +36,7 @@ public abstract class UniqueObject<T> : MonoBehaviour where T : UniqueObject<T>
 		if (isInitUniqueObject == false)
 		{
 			OnAwake();
+			isInitUniqueObject = true;
 		}
 	}
 
@@ -75,7 +75,10 @@ public abstract class UniqueObject<T> : MonoBehaviour where T : UniqueObject<T>
 
 	private void OnDestroy()
 	{
-		_instance = null;
-		isInitUniqueObject = false;
+		if (_instance == this)
+		{
+			_instance = null;
+			isInitUniqueObject = false;
+		}
 	}
 }

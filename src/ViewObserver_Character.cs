@@ -304,7 +304,8 @@ public class ViewObserver_Character : MonoBehaviour
                 // ロック中であれば点滅させない
                 if (IsLock(i))
                 {
-                    return;
+                    if (Input.GetMouseButtonUp(0)) charaAnimInfoList[i].isDummyButtonTap = false;
+                    continue;
                 }
 
 				for (int j = 0; j < charaAnimInfoList[0].dummyButton_ColorChangeImage.Length; j++)

@@ -77,7 +77,7 @@ public class ViewObserver_CharacterPopup : MonoBehaviour
         });
         trigger.triggers.Add(entry);
 
-        this.charaImage.gameObject.AddComponent<SpriteAnimation>();
+        this.charaImage.gameObject.RequireComponent<SpriteAnimation>();
     }
 
     void OnDisable()
@@ -173,7 +173,7 @@ public class ViewObserver_CharacterPopup : MonoBehaviour
         }
 
         //キャラアニメーション参照
-        charaImage.gameObject.AddComponent<SpriteAnimation>().InitializeAnim(spriteName[charaIndex], false);
+        charaImage.gameObject.RequireComponent<SpriteAnimation>().InitializeAnim(spriteName[charaIndex], false);
         if (!UniqueObject<CharacterManager>.instance.charaInfoList[charaIndex].isLock)
         {
             charaImage.gameObject.GetComponent<SpriteAnimation>().Resume();

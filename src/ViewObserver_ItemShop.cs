@@ -198,7 +198,7 @@ public class ViewObserver_ItemShop : MonoBehaviour
 							{
 								gameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = UniqueObject<GameManager>.instance.nowMagicClock.ToString();
 							}
-							if (UniqueObject<ItemManager>.instance.GetItemNumber(j) >= UniqueObject<ConstantParam>.instance.GetIntValue("itemMax"))
+							if (UniqueObject<ItemManager>.instance.GetItemNumberFromID(i) >= UniqueObject<ConstantParam>.instance.GetIntValue("itemMax"))
 							{
 								gameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Red);
 								flag = true;

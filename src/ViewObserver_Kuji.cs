@@ -109,7 +109,7 @@ public class ViewObserver_Kuji : MonoBehaviour
 			float localposY = lotterySelectButton[i].transform.localPosition.y;
 			Sequence seq = DOTween.Sequence();
 			seq.Append(lotterySelectButton[i].transform.DOLocalMoveY(localposY - 40, 0.6f));
-			seq.Join(lotterySelectButton[i].transform.DOLocalMoveY(localposY, 0.6f));
+			seq.Append(lotterySelectButton[i].transform.DOLocalMoveY(localposY, 0.6f));
 			seq.SetLoops(-1);
 		}
 

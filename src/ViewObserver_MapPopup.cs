@@ -84,16 +84,16 @@ public class ViewObserver_MapPopup : MonoBehaviour
                 scrollOmoideButton[1].transform.localPosition.y, 0);//見えてない左の奴
 
             scrollOmoideButton[4] = Instantiate(scrollOmoideButton[3]);
-            scrollOmoideButton[4].transform.localPosition = new Vector3(scrollOmoideButton[4].transform.localPosition.x + (scrollOmoideButton[2].transform.localPosition.x - scrollOmoideButton[1].transform.localPosition.x),
-                scrollOmoideButton[4].transform.localPosition.y, 0);//見えてない右の奴
+            scrollOmoideButton[4].transform.localPosition = new Vector3(scrollOmoideButton[3].transform.localPosition.x + (scrollOmoideButton[2].transform.localPosition.x - scrollOmoideButton[1].transform.localPosition.x),
+                scrollOmoideButton[3].transform.localPosition.y, 0);//見えてない右の奴
 
             scrollOmoideButtonBg[0] = Instantiate(scrollOmoideButtonBg[1]);
             scrollOmoideButtonBg[0].transform.localPosition = new Vector3(scrollOmoideButtonBg[1].transform.localPosition.x - (scrollOmoideButtonBg[2].transform.localPosition.x - scrollOmoideButtonBg[1].transform.localPosition.x),
                 scrollOmoideButtonBg[1].transform.localPosition.y, 0);//見えてない左の奴
 
             scrollOmoideButtonBg[4] = Instantiate(scrollOmoideButtonBg[3]);
-            scrollOmoideButtonBg[4].transform.localPosition = new Vector3(scrollOmoideButtonBg[4].transform.localPosition.x + (scrollOmoideButtonBg[2].transform.localPosition.x - scrollOmoideButtonBg[1].transform.localPosition.x),
-                scrollOmoideButtonBg[4].transform.localPosition.y, 0);//見えてない右の奴
+            scrollOmoideButtonBg[4].transform.localPosition = new Vector3(scrollOmoideButtonBg[3].transform.localPosition.x + (scrollOmoideButtonBg[2].transform.localPosition.x - scrollOmoideButtonBg[1].transform.localPosition.x),
+                scrollOmoideButtonBg[3].transform.localPosition.y, 0);//見えてない右の奴
 
             for (int i = 0; i < scrollOmoideButton.Length; i++)
             {
@@ -102,6 +102,7 @@ public class ViewObserver_MapPopup : MonoBehaviour
                 var pointerDown = new EventTrigger.Entry();
                 pointerDown.eventID = EventTriggerType.PointerDown;
                 pointerDown.callback.AddListener(delegate (BaseEventData eventData) {
+                    tween[index_].Kill(true);
                     float scale = scrollOmoideButtonBg[index_].transform.localScale.x;
                     scrollOmoideButtonBg[index_].gameObject.transform.localScale = new Vector3(scale * 1.1f, scale * 1.1f, scale * 1.1f);
 
@@ -570,6 +571,7 @@ public class ViewObserver_MapPopup : MonoBehaviour
             else
             {
                 Debug.Log("半分以上動いてないー");
+                nextOmoideNumber = nowOmoideNumber;
             }
 
             if (Mathf.Abs(offsetX) >= posDiffX)
@@ -578,7 +580,7 @@ public class ViewObserver_MapPopup : MonoBehaviour
                 SetOmoideObj();
                 for (int i = 0; i < scrollOmoideButton.Length; i++)
                 {
-                    scrollOmoideButtonBg[i].transform.position = initScrollOmoidePos[i];
+                    scrollOmoideButtonBg[i].transform.localPosition = initScrollOmoidePos[i];
                     if (i == 2)
                     {
                         scrollOmoideButtonBg[i].transform.localScale = initScrollOmoideScale[1];
@@ -720,7 +722,7 @@ public class ViewObserver_MapPopup : MonoBehaviour
 
         for (int i = 0; i < scrollOmoideButton.Length; i++)
         {
-            scrollOmoideButtonBg[i].transform.DOMove(initScrollOmoidePos[i], 0.1f);
+            scrollOmoideButtonBg[i].transform.DOLocalMove(initScrollOmoidePos[i], 0.1f);
             if (i != 2)
             {
                 scrollOmoideButtonBg[i].transform.DOScale(initScrollOmoideScale[0], 0.1f);

@@ -135,6 +135,8 @@ public class ViewObserver_PutBackItem : MonoBehaviour
             if( Input.GetMouseButtonDown(0) || isAutoTap)
             {
                 isTap = false;
+                loopTween1?.Kill();
+                loopTween2?.Kill();
                 DOTween.ToAlpha(()=>infoText.color,color=>infoText.color=color, 0.0f, 0.25f).SetEase(Ease.Linear);
                 
                 colorTagNum = 255;

@@ -17,6 +17,10 @@ public class Yinsi : MonoBehaviour
             Object.DontDestroyOnLoad(base.gameObject);
             instance = this;
         }
+        else
+        {
+            Object.Destroy(base.gameObject);
+        }
     }
 
     private void Start()

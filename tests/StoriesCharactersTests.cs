@@ -59,6 +59,10 @@ public class StoriesCharactersTests
 		p.Click(Closes[0]);
 		Assert.False(Play.Find("Canvas-story"));
 		Assert.True(Play.Find(Page + "TEXT_name"));
+		// Opened again, the page's picture keeps one animation.
+		p.Click(Page + "BUTTON_close");
+		p.Click(List + "node(Clone)/BUTTON_detail");
+		Assert.Single(Play.Find(Page + "image_chara").GetComponents<SpriteAnimation>());
 		Assert.Empty(Engine.exceptions);
 	}
 

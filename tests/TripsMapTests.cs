@@ -114,6 +114,10 @@ public class TripsMapTests
 		Assert.Contains(Enumerable.Range(0, 6), i => Play.Find(Popup + "SECTION_collection/image_collection" + i)?.GetComponent<Image>().sprite.name == "collectionSmall10");
 		p.Click(Popup + "BUTTON_right");
 		Assert.Equal("2/8", Play.Text(Popup + "TEXT_page"));
+		// The carousel's frames slide back to the places they were set up at.
+		p.Wait(0.5f);
+		var carousel = Play.Get<ViewObserver_MapPopup>();
+		Assert.Equal(carousel.initScrollOmoidePos, carousel.scrollOmoideButtonBg.Select(b => b.transform.localPosition));
 		p.Click(Popup + "BUTTON_left");
 		Assert.Equal("1/8", Play.Text(Popup + "TEXT_page"));
 		p.Click(Popup + "SECTION_memory/mask/scrollGrpObj/memoryBg2/memory2");

@@ -1,4 +1,5 @@
 // Scene "main": visitors and their coins (M4), the shop (M5), the bag (M6) and the item rules they rest on.
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -65,6 +66,19 @@ public class VisitorsShopBagTests
 	}
 
 	[Fact]
+	public void AVisitorsFramesKeepTheirSpansWhereTheLocaleWritesDecimalCommas()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			using var p = Play.Played();
+			Assert.Equal(0.5f, SpriteManager.instance.animDataList[0].spanList[0]);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+	}
+
+	[Fact]
 	public void M5_ShopListsATabsItemsAndBuyingOneTakesItsPrice()
 	{
 		using var p = Play.Played();
@@ -111,6 +125,10 @@ public class VisitorsShopBagTests
 		Assert.False(Play.Find(ShopNode + "BUTTON_buy").GetComponent<Button>().interactable);
 		p.Click(ShopNode + "BUTTON_buy");
 		Assert.Equal((300, 99), (GameManager.instance.nowCoin, Have(0)));
+		// The magical clock's row goes by the clocks held, not by the first item held.
+		p.Click(Shop + "BUTTON_tabSECRET");
+		GameObject clock = Nodes("Canvas-itemShop").Single(n => n.transform.GetChild(3).GetComponentInChildren<Text>().text == "魔法の時計");
+		Assert.True(clock.transform.GetChild(7).GetComponent<Button>().interactable);
 	}
 
 	[Fact]

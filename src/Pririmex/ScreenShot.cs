@@ -34,6 +34,7 @@ namespace Pririmex
 			texture2D.Apply();
 			string screenshotFilename = GetScreenshotFilename("png");
             byte[] bytes = texture2D.EncodeToPNG();
+			Object.Destroy(texture2D);
 			File.WriteAllBytes(screenshotFilename, bytes);
 			takenScreenShotEvent.Invoke(screenshotFilename);
 		}
