@@ -1,6 +1,6 @@
 /*
- * Keeps the first instance across scene loads; at start it calls MrN's Login when consent was
- * stored as Yes, otherwise sets isYSZC and calls ShowYinsi.
+ * Keeps the first instance across scene loads and destroys a later one; at start the kept instance
+ * calls MrN's Login when consent was stored as Yes, otherwise sets isYSZC and calls ShowYinsi.
  */
 using UnityEngine;
 
@@ -25,6 +25,12 @@ public class Yinsi : MonoBehaviour
 
     private void Start()
     {
+        // A duplicate from a reloaded title scene goes away at the end of the frame; only the kept
+        // instance asks for consent.
+        if (instance != this)
+        {
+            return;
+        }
         // Any stored value other than exactly "Yes", including a missing key, leads to the prompt.
         string @string = PlayerPrefs.GetString("yszcYes", "No");
         if (@string.Equals("Yes"))
