@@ -189,7 +189,7 @@ public class Chara : MonoBehaviour {
 		}
 
 		Destroy(GetComponent<BoxCollider2D>());
-		sequence.Kill(false);
+		sequence?.Kill(false);
 		spriteRebderer.DOFade(0, 0.2f)
 							.SetEase(Ease.Linear)
 							.OnComplete(() => {

@@ -102,7 +102,7 @@ public class ViewObserver_MapPopup : MonoBehaviour
                 var pointerDown = new EventTrigger.Entry();
                 pointerDown.eventID = EventTriggerType.PointerDown;
                 pointerDown.callback.AddListener(delegate (BaseEventData eventData) {
-                    tween[index_].Kill(true);
+                    tween[index_]?.Kill(true);
                     float scale = scrollOmoideButtonBg[index_].transform.localScale.x;
                     scrollOmoideButtonBg[index_].gameObject.transform.localScale = new Vector3(scale * 1.1f, scale * 1.1f, scale * 1.1f);
 
