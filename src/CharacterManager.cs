@@ -255,15 +255,15 @@ public class CharacterManager : UniqueObject<CharacterManager>
 
 		//ウエイトランダム取得
 		int index;
-		RandomEntry e = UniqueObject<RandomEntry>.instance;
-		e.Init();
+		RandomEntry randomEntry = UniqueObject<RandomEntry>.instance;
+		randomEntry.Init();
         for (int i = 0; i < createDataList.Count; i++)
         {
-            e.Add(i, charaParamList.param[createDataList[i].charaId].WEIGHT);
+            randomEntry.Add(i, charaParamList.param[createDataList[i].charaId].WEIGHT);
         }
 
 		//ランダム指定されていないなら終了
-		index = e.Get();
+		index = randomEntry.Get();
 		if (index == -1)
         {
             return;
@@ -354,8 +354,7 @@ public class CharacterManager : UniqueObject<CharacterManager>
 	public Sprite GetCharacterWindowSprite(int id)
 	{
 		string docPath = "CharacterList" + (id + 1).ToString("D2");
-		Sprite sprite = Resources.Load<Sprite>(docPath);
-		return sprite;
+		return Resources.Load<Sprite>(docPath);
 	}
 
 	//場所からキャラを取得
@@ -405,27 +404,27 @@ public class CharacterManager : UniqueObject<CharacterManager>
 			(UniqueObject<StoryManager>.instance.IsGet(UniqueObject<StoryManager>.instance.storyEventParamList.param[i].NEED_STORY_EVENT_ID[0],
 			 UniqueObject<StoryManager>.instance.storyEventParamList.param[i].NEED_STORY_EVENT_ID[1])))
 			{
-				bool b1 = false;
+				bool isNoonEventSeen = false;
 
 				//お昼のお出かけイベント
 				if(UniqueObject<StoryManager>.instance.storyEventParamList.param[i].NEED_OMOIDE_EVENT_ID_NOON == -1 ||
 				   UniqueObject<OdekakeManager>.instance.odekakeEventCount[(UniqueObject<StoryManager>.instance.storyEventParamList.param[i].NEED_OMOIDE_EVENT_ID_NOON)] != 0)
 				{
-					b1 = true;
+					isNoonEventSeen = true;
 				}
 
-				if(b1 == true)
+				if(isNoonEventSeen == true)
 				{
-					bool b2 = false;
+					bool isNightEventSeen = false;
 
 					//夜のお出かけイベント
 					if(UniqueObject<StoryManager>.instance.storyEventParamList.param[i].NEED_OMOIDE_EVENT_ID_NIGHT == -1 ||
 				   		UniqueObject<OdekakeManager>.instance.isNightOmoideEvent[(UniqueObject<StoryManager>.instance.storyEventParamList.param[i].NEED_OMOIDE_EVENT_ID_NIGHT)])
 					{
-						b2 = true;
+						isNightEventSeen = true;
 					}
 					
-					if(b2 == true)
+					if(isNightEventSeen == true)
 					{
 						bool isAdd = false;
 						//同じカテゴリの人だったら追加
@@ -489,42 +488,42 @@ public class CharacterManager : UniqueObject<CharacterManager>
 		bool ret = false;
 
 		//進行度が一番後のキャラを取得する
-		float maxProgress = 10000;
+		float minProgress = 10000;
 		for(int i = 1; i < charaInfoList.Length; i++)
 		{
 			//情報が解放済みなら
 			if((charaInfoList[i].isLock == false) &&
 			   (charaParamList.param[i].IS_MOB == false))
 			{
-				float v = UniqueObject<StoryManager>.instance.GetStoryProgress(i);
-				if(maxProgress > v)
+				float progress = UniqueObject<StoryManager>.instance.GetStoryProgress(i);
+				if(minProgress > progress)
 				{
-					maxProgress = v;
+					minProgress = progress;
 				}
 			}
 		}
 
 		//最大と一緒のCharacterを取り出す
-		List<string> tempList = new List<string>();
-		tempList.Clear();
+		List<string> leastProgressNames = new List<string>();
+		leastProgressNames.Clear();
 		for(int i = 1; i < charaInfoList.Length; i++)
 		{
 
 			if((charaInfoList[i].isLock == false) &&
 			   (charaParamList.param[i].IS_MOB == false))
 			{
-				float v = UniqueObject<StoryManager>.instance.GetStoryProgress(i);
-				if(maxProgress >= v)
+				float progress = UniqueObject<StoryManager>.instance.GetStoryProgress(i);
+				if(minProgress >= progress)
 				{
-					tempList.Add(GetName(i));
+					leastProgressNames.Add(GetName(i));
 				}
 			}
 		}
 
 		//テンポリストからキャラ出現を入れていく
-		for(int i=0; i < tempList.Count; i++)
+		for(int i=0; i < leastProgressNames.Count; i++)
 		{
-			if(AddCharacterEvent(storyIndex, tempList[i]))
+			if(AddCharacterEvent(storyIndex, leastProgressNames[i]))
 			{
 				ret = true;
 			}
@@ -549,15 +548,15 @@ public class CharacterManager : UniqueObject<CharacterManager>
 	//キャラクターが屋台にいるか
 	public bool IsThereShopFront()
 	{
-		bool flag = false;
+		bool isThere = false;
 		for(int i = 0; i < 12; i++)
 		{
 			if(createCharaList[i].charaID != -1)
 			{
-				flag = true;
+				isThere = true;
 			}
 		}
-		return flag;
+		return isThere;
 	}
 
 	//おでかけ帰りの仲良し度追加
