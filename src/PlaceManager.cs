@@ -22,15 +22,15 @@ public class PlaceManager : UniqueObject<PlaceManager>
     }
     public int GetPlaceTimeMin()
     {
-        List<int> tmpList = new List<int>();
+        List<int> placeTimes = new List<int>();
         for(int i = 0; i < workParamList.param.Count; i++)
         {
             if(workParamList.param[i].TIME > 0)
             {
-                tmpList.Add(workParamList.param[i].TIME);
+                placeTimes.Add(workParamList.param[i].TIME);
             }
         }
-        return Utils.FindMin(tmpList, tmp => tmp);
+        return Utils.FindMin(placeTimes, time => time);
     }
     public int GetPlaceTime(int id)
     {
