@@ -138,19 +138,19 @@ public class ItemManager : UniqueObject<ItemManager>
                 return;
             }
         }
-        ITEM tmpItem = new ITEM();
-        tmpItem.id = aID;
+        ITEM newItem = new ITEM();
+        newItem.id = aID;
 
         if (IsComsume(aID))
         {
-            tmpItem.number = num;
+            newItem.number = num;
         }
         else
         {
-            tmpItem.number = 1;
+            newItem.number = 1;
         }
 
-        itemList.Add(tmpItem);
+        itemList.Add(newItem);
     }
 
     public void ConsumeItem(int aID)
@@ -218,16 +218,16 @@ public class ItemManager : UniqueObject<ItemManager>
         return Resources.Load<Texture>("item" + (id + 1).ToString("D2"));
     }
 
-    public void AddNewItem(string itemEffectName)
+    public void AddNewItem(string categoryName)
     {
         for (int n = 0; n < itemParamList.param.Count; n++)
         {
-            if (itemParamList.param[n].CATEGORY == itemEffectName && isInShop[n] == false)
+            if (itemParamList.param[n].CATEGORY == categoryName && isInShop[n] == false)
             {
                 isNew[n] = true;
                 isInShop[n] = true;
             }
-            if (itemParamList.param[n].CATEGORY == "FAR" && isInShop[n] == false && UniqueObject<PlaceManager>.instance.isFar(itemEffectName))
+            if (itemParamList.param[n].CATEGORY == "FAR" && isInShop[n] == false && UniqueObject<PlaceManager>.instance.isFar(categoryName))
             {
             	isNew[n] = true;
             	isInShop[n] = true;
