@@ -191,8 +191,7 @@ public class DayManager : UniqueObject<DayManager> {
     }
 
     public float GetRemainTime() {
-        float rt = baseDayTime - time;
-        return rt;
+        return baseDayTime - time;
     }
 
     public void SetNextDay() {
