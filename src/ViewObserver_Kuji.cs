@@ -115,14 +115,14 @@ public class ViewObserver_Kuji : MonoBehaviour
 
 		for(int i = 0; i < beforeStick.Length; i++)
 		{
-			var image = beforeStick[i].transform.GetChild(0).GetComponent<Image>().sprite;
+			var stickSprite = beforeStick[i].transform.GetChild(0).GetComponent<Image>().sprite;
 			DestroyImmediate(beforeStick[i].transform.GetChild(0).GetComponent<Image>());
-			beforeStick[i].transform.GetChild(0).gameObject.AddComponent<SpriteRenderer>().sprite = image;
+			beforeStick[i].transform.GetChild(0).gameObject.AddComponent<SpriteRenderer>().sprite = stickSprite;
 			beforeStick[i].transform.GetChild(0).gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 			beforeStick[i].transform.GetChild(0).gameObject.AddComponent<PolygonCollider2D>().isTrigger = true;
 			beforeStick[i].transform.GetChild(0).transform.localScale = new Vector3(100f, 100f, 100f);
 			DestroyImmediate(beforeStick[i].transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>());
-			beforeStick[i].transform.GetChild(0).gameObject.AddComponent<Image>().sprite = image;
+			beforeStick[i].transform.GetChild(0).gameObject.AddComponent<Image>().sprite = stickSprite;
 			beforeStick[i].transform.GetChild(0).GetComponent<RectTransform>().sizeDelta /= 100f;
 		}
 	}
@@ -178,10 +178,10 @@ public class ViewObserver_Kuji : MonoBehaviour
 			cancelButton.gameObject.SetActive(true);
 			closeButton.gameObject.SetActive(false);
 			lotteryButton.gameObject.SetActive(true);
-			int num = UniqueObject<GameManager>.instance.nowLotteryTicket / UniqueObject<ConstantParam>.instance.GetIntValue("needLotteryTicketNum");
+			int drawCount = UniqueObject<GameManager>.instance.nowLotteryTicket / UniqueObject<ConstantParam>.instance.GetIntValue("needLotteryTicketNum");
 			talkText.text = Utils.ReplaceString(
 															 UniqueObject<LocalizeManager>.instance.GetString("kuji_TEXT_talk_text_talk3"),
-															 num.ToString());
+															 drawCount.ToString());
 
 
 		}
@@ -237,10 +237,10 @@ public class ViewObserver_Kuji : MonoBehaviour
 			cancelButton.gameObject.SetActive(true);
 			closeButton.gameObject.SetActive(false);
 			lotteryButton.gameObject.SetActive(true);
-			int num = (UniqueObject<GameManager>.instance.nowLotteryTicket) / UniqueObject<ConstantParam>.instance.GetIntValue("needLotteryTicketNum");
+			int drawCount = (UniqueObject<GameManager>.instance.nowLotteryTicket) / UniqueObject<ConstantParam>.instance.GetIntValue("needLotteryTicketNum");
 			talkText.text = Utils.ReplaceString(
 															 UniqueObject<LocalizeManager>.instance.GetString("kuji_TEXT_talk_text_talk1"),
-															 num.ToString());
+															 drawCount.ToString());
 		}
 
 		Invoke("DelayOpen", 0.05f);
