@@ -304,11 +304,11 @@ public class ViewObserver_CharacterPopup : MonoBehaviour
         UniqueObject<StoryManager>.instance.StartStory(UniqueObject<CharacterManager>.instance.GetCharaId(param.CHARA), param.STORY_ID);
     }
 
-    String OmissionText(int num, String text)
+    String OmissionText(int maxLength, String text)
     {
-        if (text.Length > num)
+        if (text.Length > maxLength)
         {
-            text = text.Remove(num, text.Length - num);
+            text = text.Remove(maxLength, text.Length - maxLength);
             text = text + "…";
         }
         return text;
