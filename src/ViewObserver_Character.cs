@@ -61,7 +61,7 @@ public class ViewObserver_Character : MonoBehaviour
     bool isStart = false;
 
     GameObject[] newNodeList;
-    GameObject[] dataList;
+    GameObject[] nodeList;
     public ViewObserver_SlideLand slideLandScript;
 
 	void Start()
@@ -71,12 +71,12 @@ public class ViewObserver_Character : MonoBehaviour
 
 		charaAnimInfoList.Clear();
         newNodeList = new GameObject[UniqueObject<StoryManager>.instance.storyDataParamList.sheets.Count];
-        dataList = new GameObject[UniqueObject<StoryManager>.instance.storyDataParamList.sheets.Count];
+        nodeList = new GameObject[UniqueObject<StoryManager>.instance.storyDataParamList.sheets.Count];
 		for (int i = 0; i < UniqueObject<StoryManager>.instance.storyDataParamList.sheets.Count; i++)
         {
             int index_ = i;
             GameObject newNode = Instantiate(copyNodeObj, copyNodeObj.transform.parent);
-			dataList[i] = newNode;
+			nodeList[i] = newNode;
             newNodeList[i] = newNode.transform.Find("IMAGE_cmn_new").gameObject;
             if (!IsLock(i))
             {
@@ -240,11 +240,11 @@ public class ViewObserver_Character : MonoBehaviour
 		{
 			if (!IsLock(i))
 			{
-				dataList[i].transform.GetChild(0).GetChild(0).gameObject.GetComponent<SpriteAnimation>().Resume();
+				nodeList[i].transform.GetChild(0).GetChild(0).gameObject.GetComponent<SpriteAnimation>().Resume();
 			}
 			else
 			{
-				dataList[i].transform.GetChild(0).GetChild(0).gameObject.GetComponent<SpriteAnimation>().Pause();
+				nodeList[i].transform.GetChild(0).GetChild(0).gameObject.GetComponent<SpriteAnimation>().Pause();
 			}
 		}
 	}
@@ -256,7 +256,7 @@ public class ViewObserver_Character : MonoBehaviour
 			if (!IsLock(i))
 			{
 				charaAnimInfoList[i].charaImage.color = new Color(1f, 1f, 1f, 1f);
-				dataList[i].transform.GetChild(2).GetChild(0).GetComponent<Text>().text = UniqueObject<LocalizeManager>.instance.GetString("NAME_CHARA" + (UniqueObject<CharacterManager>.instance.GetCharaId(UniqueObject<CharacterManager>.instance.GetName(i))+1).ToString("D2"));
+				nodeList[i].transform.GetChild(2).GetChild(0).GetComponent<Text>().text = UniqueObject<LocalizeManager>.instance.GetString("NAME_CHARA" + (UniqueObject<CharacterManager>.instance.GetCharaId(UniqueObject<CharacterManager>.instance.GetName(i))+1).ToString("D2"));
 			}
 			else
 			{
