@@ -444,8 +444,7 @@ public class ViewObserver_MapPopup : MonoBehaviour
             {
                 if (UniqueObject<CharacterManager>.instance.characterIdList.Count > i)
                 {
-                    string ad = "CharacterSmall" + (UniqueObject<CharacterManager>.instance.characterIdList[i] + 1).ToString("D2");
-                    oddCharaIconImage[i].sprite = Resources.Load<Sprite>(ad);
+                    oddCharaIconImage[i].sprite = Resources.Load<Sprite>("CharacterSmall" + (UniqueObject<CharacterManager>.instance.characterIdList[i] + 1).ToString("D2"));
                     if (UniqueObject<CharacterManager>.instance.charaInfoList[UniqueObject<CharacterManager>.instance.characterIdList[i]].isGet)
                     {
                         oddCharaIconImage[i].color = new Color(1, 1, 1, 1);
