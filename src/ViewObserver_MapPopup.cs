@@ -220,17 +220,17 @@ public class ViewObserver_MapPopup : MonoBehaviour
 
     void Start()
     {
-        EventTrigger enterRightArrow = rightArrowButton.transform.gameObject.AddComponent<EventTrigger>();
-        var pointerEnterRightArrow = new EventTrigger.Entry();
-        pointerEnterRightArrow.eventID = EventTriggerType.PointerDown;
-        pointerEnterRightArrow.callback.AddListener((eventData) => { rightArrowButton.gameObject.transform.DOScale(1.1f, 0.1f); });
-        enterRightArrow.triggers.Add(pointerEnterRightArrow);
+        EventTrigger downRightArrow = rightArrowButton.transform.gameObject.AddComponent<EventTrigger>();
+        var pointerDownRightArrow = new EventTrigger.Entry();
+        pointerDownRightArrow.eventID = EventTriggerType.PointerDown;
+        pointerDownRightArrow.callback.AddListener((eventData) => { rightArrowButton.gameObject.transform.DOScale(1.1f, 0.1f); });
+        downRightArrow.triggers.Add(pointerDownRightArrow);
 
-        EventTrigger enterLeftArrow = leftArrowButton.transform.gameObject.AddComponent<EventTrigger>();
-        var pointerEnterLeftArrow = new EventTrigger.Entry();
-        pointerEnterLeftArrow.eventID = EventTriggerType.PointerDown;
-        pointerEnterLeftArrow.callback.AddListener((eventData) => { leftArrowButton.gameObject.transform.DOScale(1.1f, 0.1f); });
-        enterLeftArrow.triggers.Add(pointerEnterLeftArrow);
+        EventTrigger downLeftArrow = leftArrowButton.transform.gameObject.AddComponent<EventTrigger>();
+        var pointerDownLeftArrow = new EventTrigger.Entry();
+        pointerDownLeftArrow.eventID = EventTriggerType.PointerDown;
+        pointerDownLeftArrow.callback.AddListener((eventData) => { leftArrowButton.gameObject.transform.DOScale(1.1f, 0.1f); });
+        downLeftArrow.triggers.Add(pointerDownLeftArrow);
 
         for (int i = 0; i < scrollOmoideButton.Length; i++)
         {
