@@ -421,24 +421,24 @@ public class ViewObserver_Bag : MonoBehaviour
 			return false;
 		}
 
-		int anotherIndex = -1;
+		int anotherItemId = -1;
 		switch (bagIndex)
 		{
 			case 2:
-				anotherIndex = UniqueObject<BagManager>.instance.GetEquipItemId(3);
+				anotherItemId = UniqueObject<BagManager>.instance.GetEquipItemId(3);
 				break;
 			case 3:
-				anotherIndex = UniqueObject<BagManager>.instance.GetEquipItemId(2);
+				anotherItemId = UniqueObject<BagManager>.instance.GetEquipItemId(2);
 				break;
 			case 4:
-				anotherIndex = UniqueObject<BagManager>.instance.GetEquipItemId(5);
+				anotherItemId = UniqueObject<BagManager>.instance.GetEquipItemId(5);
 				break;
 			case 5:
-				anotherIndex = UniqueObject<BagManager>.instance.GetEquipItemId(4);
+				anotherItemId = UniqueObject<BagManager>.instance.GetEquipItemId(4);
 				break;
 		}
 
-		if (haveNum == 1 && anotherIndex != -1 && !UniqueObject<ItemManager>.instance.IsComsume(anotherIndex))
+		if (haveNum == 1 && anotherItemId != -1 && !UniqueObject<ItemManager>.instance.IsComsume(anotherItemId))
 		{
 			return false;
 		}
