@@ -261,64 +261,64 @@ public class ViewObserver_Bag : MonoBehaviour
 			}
 		}
 
-		List<int> tempList;
-		tempList = new List<int>();
-		tempList.Clear();
+		List<int> monologueNumbers;
+		monologueNumbers = new List<int>();
+		monologueNumbers.Clear();
 		//詰み防止具
-		tempList.Add(0);
-		tempList.Add(1);
-		tempList.Add(2);
-		tempList.Add(3);
+		monologueNumbers.Add(0);
+		monologueNumbers.Add(1);
+		monologueNumbers.Add(2);
+		monologueNumbers.Add(3);
 		//お出かけに合わせて
 		for (int i = 0; i < category.Count; i++)
 			switch (category[i])
 		{
 			case "HOME":
-				tempList.Add(4);
+				monologueNumbers.Add(4);
 				break;
 			case "NEAR":
-				tempList.Add(5);
+				monologueNumbers.Add(5);
 				break;
 			case "FAR":
-				tempList.Add(6);
+				monologueNumbers.Add(6);
 				break;
 			case "錦浜サンビーチ":
 			case "SEA":
-				tempList.Add(7);
+				monologueNumbers.Add(7);
 				break;
 			case "INSECT":
-				tempList.Add(8);
+				monologueNumbers.Add(8);
 				break;
 			case "入江の秘密基地":
-				tempList.Add(9);
+				monologueNumbers.Add(9);
 				break;
 			case "おねえちゃん":
-				tempList.Add(10);
+				monologueNumbers.Add(10);
 				break;
 			case "友達":
-				tempList.Add(11);
+				monologueNumbers.Add(11);
 				break;
 			case "さやか":
-				tempList.Add(12);
+				monologueNumbers.Add(12);
 				break;
 			case "SPEED":
 			case "あまり会ったこと無い人":
 			case "NON_VISIT":
-				tempList.Add(13);
+				monologueNumbers.Add(13);
 				break;
 		}
 		for (int k = 0; k < 5; k++)
         {
-			for (int i = 0; i < tempList.Count; i++)
+			for (int i = 0; i < monologueNumbers.Count; i++)
 			{
-				int tempNumber = tempList[i];
-				int newNumber = Random.Range(i, tempList.Count);
-				tempList[i] = tempList[newNumber];
-				tempList[newNumber] = tempNumber;
+				int tempNumber = monologueNumbers[i];
+				int newNumber = Random.Range(i, monologueNumbers.Count);
+				monologueNumbers[i] = monologueNumbers[newNumber];
+				monologueNumbers[newNumber] = tempNumber;
 			}
 		}
-        forecastText1.text = forecastText3.text = UniqueObject<LocalizeManager>.instance.GetString("MONOLOGUE" + tempList[0].ToString("D2"));
-        forecastText2.text = forecastText4.text = UniqueObject<LocalizeManager>.instance.GetString("MONOLOGUE" + tempList[1].ToString("D2"));
+        forecastText1.text = forecastText3.text = UniqueObject<LocalizeManager>.instance.GetString("MONOLOGUE" + monologueNumbers[0].ToString("D2"));
+        forecastText2.text = forecastText4.text = UniqueObject<LocalizeManager>.instance.GetString("MONOLOGUE" + monologueNumbers[1].ToString("D2"));
 	}
 
 	private void SetNonComsumeEquipItem()
