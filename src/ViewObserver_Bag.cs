@@ -48,8 +48,8 @@ public class ViewObserver_Bag : MonoBehaviour
 	private Tween tween;
 	private Sequence sequence2;
 	private Tween tween2;
-	private Tween tween3;
-	private Tween tween4;
+	private Tween characterJumpTween;
+	private Tween boxJumpTween;
 
 	private const float ANIM_WAIT = 1f;
 	private float animWait = ANIM_WAIT;
@@ -235,14 +235,14 @@ public class ViewObserver_Bag : MonoBehaviour
 			tween2 = forecastObj1.transform.DOLocalMoveY(forecastObj1.transform.localPosition.y - 3, 0.4f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
 		});
 
-		tween3.Pause();
-		tween3.Kill(false);
-		tween4.Pause();
-		tween4.Kill(false);
+		characterJumpTween.Pause();
+		characterJumpTween.Kill(false);
+		boxJumpTween.Pause();
+		boxJumpTween.Kill(false);
 		characterObj.transform.localPosition = new Vector3(-9, 89.5f, 0);
 		boxObj.transform.localPosition = new Vector3(16.5f, 43.5f, 0);
-		tween3 = characterObj.transform.DOLocalJump(characterObj.transform.transform.localPosition, 13, 1, 0.5f).SetEase(Ease.InOutBack);
-		tween4 = boxObj.transform.DOLocalJump(boxObj.transform.transform.localPosition, 13, 1, 0.5f).SetEase(Ease.InOutBack);
+		characterJumpTween = characterObj.transform.DOLocalJump(characterObj.transform.transform.localPosition, 13, 1, 0.5f).SetEase(Ease.InOutBack);
+		boxJumpTween = boxObj.transform.DOLocalJump(boxObj.transform.transform.localPosition, 13, 1, 0.5f).SetEase(Ease.InOutBack);
 
 		//機能UI
 		List<string> category = new List<string>();
