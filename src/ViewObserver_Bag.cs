@@ -8,12 +8,12 @@ using UnityEngine.UI;
 public class ViewObserver_Bag : MonoBehaviour
 {
     [SerializeField]
-	public EquipButtonInfo[] equipButtonInfo = new EquipButtonInfo[6];
+	public EquipButtonInfo[] equipButtonInfo = new EquipButtonInfo[BagManager.SLOT_MAX];
 
     [HideInInspector]
     public int tapButtonNumber = -1;
 
-	public int[] nonComsumeEquipItemId = new int[6];//装備してるアイテムのうち、消耗しないものを保管
+	public int[] nonComsumeEquipItemId = new int[BagManager.SLOT_MAX];//装備してるアイテムのうち、消耗しないものを保管
 
     //装備品選択
     public ViewObserver_BagPopup bagPopUpScript;
