@@ -77,22 +77,22 @@ public class SoundManager : UniqueObject<SoundManager>
 			fadeOutTime += Time.deltaTime;
 			fadeInTime += Time.deltaTime;
 
-			int prevBGMIndex = 0;
+			int nextBGMIndex = 0;
 			if ( currentBGMIndex == 0 )
 			{
-				prevBGMIndex = 1;
+				nextBGMIndex = 1;
 			}
 
 			// Both sides share a five-second clock: after 2.5 s the old source is at 0.5 and the
 			// new at 0.5; at 5 s the new reaches 1, the old stops and the indices swap.
 			sourceBGM[ currentBGMIndex ].volume = 1.0f - ( fadeOutTime / fadeOutTimeMax );
-			sourceBGM[ prevBGMIndex ].volume = fadeInTime / fadeInTimeMax;
+			sourceBGM[ nextBGMIndex ].volume = fadeInTime / fadeInTimeMax;
 
-			if ( sourceBGM[ prevBGMIndex ].volume >= 1.0f )
+			if ( sourceBGM[ nextBGMIndex ].volume >= 1.0f )
 			{
 				isBGMChange = false;
 				sourceBGM[ currentBGMIndex ].Stop();
-				currentBGMIndex = prevBGMIndex;
+				currentBGMIndex = nextBGMIndex;
 			}
 		}
 
@@ -125,13 +125,13 @@ public class SoundManager : UniqueObject<SoundManager>
 		if ( isBGMChange )
 		{
 			isBGMChange = false;
-			int prevBGMIndex = 0;
+			int nextBGMIndex = 0;
 			if ( currentBGMIndex == 0 )
 			{
-				prevBGMIndex = 1;
+				nextBGMIndex = 1;
 			}
 			sourceBGM[ currentBGMIndex ].Stop();
-			currentBGMIndex = prevBGMIndex;
+			currentBGMIndex = nextBGMIndex;
 			sourceBGM[ currentBGMIndex ].volume = 1.0f;
 		}
 	}
@@ -151,16 +151,16 @@ public class SoundManager : UniqueObject<SoundManager>
 		isBGMChange = true;
 		fadeOutTime = 0.0f;
 		fadeInTime = 0.0f;
-		int prevBGMIndex = 0;
+		int nextBGMIndex = 0;
 		if ( currentBGMIndex == 0 )
 		{
-			prevBGMIndex = 1;
+			nextBGMIndex = 1;
 		}
 
-		sourceBGM[ prevBGMIndex ].loop = isLoop;
-		sourceBGM[ prevBGMIndex ].clip = soundData.BGM_Tbl[ (int)nextBGM ];
-		sourceBGM[ prevBGMIndex ].volume = 0.0f;
-		sourceBGM[ prevBGMIndex ].Play();
+		sourceBGM[ nextBGMIndex ].loop = isLoop;
+		sourceBGM[ nextBGMIndex ].clip = soundData.BGM_Tbl[ (int)nextBGM ];
+		sourceBGM[ nextBGMIndex ].volume = 0.0f;
+		sourceBGM[ nextBGMIndex ].Play();
 	}
 
 	public void PlaySE( SoundData.SE seIndex )
