@@ -267,7 +267,7 @@ public class EndingStoryManager : UniqueObject<EndingStoryManager> {
 	}
 	void SetCongratulations()
 	{
-		GameObject particle = (GameObject)Instantiate (CreateConfettiPrefab);
+		GameObject particle = Instantiate (CreateConfettiPrefab);
 		photoImage.gameObject.SetActive (true);
 		photoImage.color = new Color (1f,1f,1f,0f);
 		photoImage.transform.localPosition = new Vector3 (photoImageInitPos.x + -50.0f, photoImageInitPos.y + 50.0f, photoImageInitPos.z);
