@@ -36,8 +36,8 @@ public class SpriteManager : UniqueObject<SpriteManager>
 
     void LoadAnimationSetting(string fileName)
     {
-        var tmp = Resources.Load(fileName) as TextAsset;
-        var strReader = new StringReader(tmp.text);
+        var settingAsset = Resources.Load(fileName) as TextAsset;
+        var strReader = new StringReader(settingAsset.text);
         bool firstLine = true;
         while (strReader.Peek() > -1)
         {
