@@ -272,63 +272,63 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
             //行こうかお外
             UniqueObject<RandomEntry>.instance.Init();
             EntryOdekakePlace(sumTime);
-            int placePhase = UniqueObject<RandomEntry>.instance.Get();
+            int placeId = UniqueObject<RandomEntry>.instance.Get();
             //追加効果で指定があったらね
             if (count != 0)
             {
-                placePhase = placeNum[placeIndex];
+                placeId = placeNum[placeIndex];
                 placeIndex++;
                 count--;
             }
 
             if (UniqueObject<GameManager>.instance.isTutorial)
             {
-                placePhase = UniqueObject<PlaceManager>.instance.GetPlaceID(odekakeEventParamList.param[73].PLACE);
+                placeId = UniqueObject<PlaceManager>.instance.GetPlaceID(odekakeEventParamList.param[73].PLACE);
             }
 
             //なんか登録されてた場所
-            if (placePhase != -1)
+            if (placeId != -1)
             {
-                placeList.Add(placePhase);
-                sumTime -= UniqueObject<PlaceManager>.instance.workParamList.param[placePhase].TIME;
+                placeList.Add(placeId);
+                sumTime -= UniqueObject<PlaceManager>.instance.workParamList.param[placeId].TIME;
                 //どんなイベント？
                 UniqueObject<RandomEntry>.instance.Init();
 
                 //追加効果で指定があったらね
-                int setEvent = EntryOdekakeEvent(placePhase);
-                int akaneEvent = UniqueObject<RandomEntry>.instance.Get();
+                int setEvent = EntryOdekakeEvent(placeId);
+                int odekakeEventId = UniqueObject<RandomEntry>.instance.Get();
                 if (setEvent != -1)
-                    akaneEvent = setEvent;
+                    odekakeEventId = setEvent;
 
                 if (UniqueObject<GameManager>.instance.isTutorial)
                 {
-                    akaneEvent = 73;
+                    odekakeEventId = 73;
                 }
 
-                if (akaneEvent == -1)
+                if (odekakeEventId == -1)
                 {
                     UnityEngine.Debug.Log("今は起こせるおでかけがないよ");
                     break;
                 }
 
                 Debug.Log(checkCount + "回目のお出かけ");
-                Debug.Log("お出かけ先 : " + UniqueObject<PlaceManager>.instance.GetName(placePhase));
-                Debug.Log("お出かけイベントID : " + akaneEvent);
+                Debug.Log("お出かけ先 : " + UniqueObject<PlaceManager>.instance.GetName(placeId));
+                Debug.Log("お出かけイベントID : " + odekakeEventId);
 
-                if (akaneEvent < 0 || akaneEvent >= isLotteryOdekakeEvent.Length) {
-                    Debug.Log("おでかけイベントIDがおかしいよ！ : " + akaneEvent);
+                if (odekakeEventId < 0 || odekakeEventId >= isLotteryOdekakeEvent.Length) {
+                    Debug.Log("おでかけイベントIDがおかしいよ！ : " + odekakeEventId);
                     Debug.Break();
                 }
 
-                this.isLotteryOdekakeEvent[akaneEvent] = true;
-                UniqueObject<PlaceManager>.instance.AddOdekakeEventCount(odekakeEventParamList.param[akaneEvent].PLACE);
-                odekakeEventList.Add(akaneEvent);
-                AddOdekakeCollectionCount(odekakeEventParamList.param[akaneEvent].COLLECTION);
+                this.isLotteryOdekakeEvent[odekakeEventId] = true;
+                UniqueObject<PlaceManager>.instance.AddOdekakeEventCount(odekakeEventParamList.param[odekakeEventId].PLACE);
+                odekakeEventList.Add(odekakeEventId);
+                AddOdekakeCollectionCount(odekakeEventParamList.param[odekakeEventId].COLLECTION);
 
                 //場所追加いらないかもだけど
-                for (int i = 0; i < odekakeEventParamList.param[akaneEvent].ADD_PLACE.Length; i++)
+                for (int i = 0; i < odekakeEventParamList.param[odekakeEventId].ADD_PLACE.Length; i++)
                 {
-                    int addPlaceID = UniqueObject<PlaceManager>.instance.GetPlaceID(odekakeEventParamList.param[akaneEvent].ADD_PLACE[i]);
+                    int addPlaceID = UniqueObject<PlaceManager>.instance.GetPlaceID(odekakeEventParamList.param[odekakeEventId].ADD_PLACE[i]);
 
                     if (addPlaceID != -1)
                     {
@@ -337,16 +337,16 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
                 }
 
                 Entity_StoryEventParam.Param storyParam = null;
-                if (odekakeEventParamList.param[akaneEvent].IMAGE_ID != -1
+                if (odekakeEventParamList.param[odekakeEventId].IMAGE_ID != -1
                     && !UniqueObject<GameManager>.instance.isTutorial
-                    && string.IsNullOrEmpty(odekakeEventParamList.param[akaneEvent].EXEC_STORY_CHAR)
+                    && string.IsNullOrEmpty(odekakeEventParamList.param[odekakeEventId].EXEC_STORY_CHAR)
                     )
                 {
-                    storyParam = UniqueObject<StoryManager>.instance.SearchStoryEvent(odekakeEventParamList.param[akaneEvent].PLACE);
+                    storyParam = UniqueObject<StoryManager>.instance.SearchStoryEvent(odekakeEventParamList.param[odekakeEventId].PLACE);
                 }
                 if (storyParam == null)
                 {
-                    storyParam = UniqueObject<StoryManager>.instance.GetStoryEventParam(odekakeEventParamList.param[akaneEvent].EXEC_STORY_CHAR, odekakeEventParamList.param[akaneEvent].EXEC_STORY_ID);
+                    storyParam = UniqueObject<StoryManager>.instance.GetStoryEventParam(odekakeEventParamList.param[odekakeEventId].EXEC_STORY_CHAR, odekakeEventParamList.param[odekakeEventId].EXEC_STORY_ID);
                 }
                 storyEventParam.Add(storyParam);
                 if (storyParam != null)
