@@ -883,12 +883,12 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
             isHome = true;
         }
 
-        int num = 0;
+        int eventMax = 0;
 
         if (isHome) {
             for (int i = 0; i < UniqueObject<PlaceManager>.instance.workParamList.param.Count; i++) {
                 if (UniqueObject<PlaceManager>.instance.isHome(UniqueObject<PlaceManager>.instance.workParamList.param[i].PLACE)) {
-                    num += this.placeOdekakeEventMax[i];
+                    eventMax += this.placeOdekakeEventMax[i];
                 }
             }
         } else {
@@ -896,23 +896,23 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
             {
                 if (UniqueObject<PlaceManager>.instance.workParamList.param[i].PLACE == place)
                 {
-                    num = this.placeOdekakeEventMax[i];
+                    eventMax = this.placeOdekakeEventMax[i];
                 }
             }
         }
         
 
-        return num;
+        return eventMax;
     }
 
     public bool isComplete(string place)
     {
-        int a = GetCompleteCount(place);
-        int b = GetEventMax(place);
+        int completeCount = GetCompleteCount(place);
+        int eventMax = GetEventMax(place);
 
-        if (a == 0)
+        if (completeCount == 0)
             return false;
-        if (a == b)
+        if (completeCount == eventMax)
             return true;
        
 
@@ -922,10 +922,10 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
 
     public float GetEventPercentComplete(string place)
     {
-        int a = GetCompleteCount(place);
-        int b = GetEventMax(place);
+        int completeCount = GetCompleteCount(place);
+        int eventMax = GetEventMax(place);
 
-        return (float)a / (float)b;
+        return (float)completeCount / (float)eventMax;
     }
 
     public void QuickReturn()
