@@ -1292,23 +1292,23 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
                 });
             }
 
-            int[] tmpOdekakeEventCount = new int[odekakeEventParamList.param.Count];
-            bool[] tmpIsView = new bool[odekakeEventParamList.param.Count];
+            int[] savedOdekakeEventCount = new int[odekakeEventParamList.param.Count];
+            bool[] savedIsView = new bool[odekakeEventParamList.param.Count];
 
             UniqueObject<SaveManager>.instance.Read("OdekakeManager_odekakeCollectionCount", ref odekakeCollectionCount);
             UniqueObject<SaveManager>.instance.Read("OdekakeManager_storyCollectionCount", ref storyCollectionCount);
             UniqueObject<SaveManager>.instance.Read("OdekakeManager_odekakeResultWait", ref odekakeResultWait);
 
-            UniqueObject<SaveManager>.instance.Read<int>("OdekakeManager_odekakeEventCount", ref tmpOdekakeEventCount);
-            UniqueObject<SaveManager>.instance.Read<bool>("OdekakeManager_isView", ref tmpIsView);
-            for (int i = 0; i < tmpOdekakeEventCount.Length; i++)
+            UniqueObject<SaveManager>.instance.Read<int>("OdekakeManager_odekakeEventCount", ref savedOdekakeEventCount);
+            UniqueObject<SaveManager>.instance.Read<bool>("OdekakeManager_isView", ref savedIsView);
+            for (int i = 0; i < savedOdekakeEventCount.Length; i++)
             {
-                odekakeEventCount[i] = tmpOdekakeEventCount[i];
+                odekakeEventCount[i] = savedOdekakeEventCount[i];
             }
 
-            for (int i = 0; i < tmpIsView.Length; i++)
+            for (int i = 0; i < savedIsView.Length; i++)
             {
-                isView[i] = tmpIsView[i];
+                isView[i] = savedIsView[i];
             }
 
             UniqueObject<SaveManager>.instance.Read<bool>("OdekakeManager_isNightOmoideEvent", ref isNightOmoideEvent);
