@@ -147,7 +147,7 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
         UniqueObject<CharacterManager>.instance.InitAddCharacterList();
         UniqueObject<StoryManager>.instance.ResetIsTodayCharaStoryEvent();
 
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < BagManager.SLOT_MAX; i++)
         {
             odekakeBagItemList[i] = new BagManager.BagItem();
             odekakeBagItemList[i].id = UniqueObject<BagManager>.instance.bagItemList[i].id;
@@ -221,7 +221,7 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
         nowOdekakeTime = 0;
         odekakeReturnTime = timeSum * 60;
 
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < BagManager.SLOT_MAX; i++)
         {
             UniqueObject<BagManager>.instance.Remove(i);
         }
@@ -1038,7 +1038,7 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
 
     public ViewObserver_Information infoScript;
 
-    private BagManager.BagItem[] odekakeBagItemList = new BagManager.BagItem[6];
+    private BagManager.BagItem[] odekakeBagItemList = new BagManager.BagItem[BagManager.SLOT_MAX];
 	public List<int> refundItemList = new List<int>();
 
     public Canvas[] canvasList = new Canvas[2];
@@ -1061,7 +1061,7 @@ public class OdekakeManager : UniqueObject<OdekakeManager>
 
         refundItemList.Clear();
 
-		for (int i = 0; i < 6; i++) {
+		for (int i = 0; i < BagManager.SLOT_MAX; i++) {
 			if (odekakeBagItemList [i].id != -1) {
 
 				bool isUse = false;
