@@ -562,7 +562,6 @@ public class StoryManager : UniqueObject<StoryManager>
         {
             if (storyEventParamList.param[i].CHARA == charaName && storyEventParamList.param[i].STORY_ID == storyId)
             {
-                int charaId = UniqueObject<CharacterManager>.instance.GetCharaId(charaName);
                 return storyEventParamList.param[i];
             }
         }
