@@ -38,44 +38,44 @@ public class ViewObserver_Reward : MonoBehaviour
     {
         int placeId = UniqueObject<OdekakeManager>.instance.placeList_result[count];
 
-        int[] array = new int[UniqueObject<PlaceManager>.instance.workParamList.param[placeId].CROWN.Length];
+        int[] crownCounts = new int[UniqueObject<PlaceManager>.instance.workParamList.param[placeId].CROWN.Length];
         for (int i = 0; i < UniqueObject<PlaceManager>.instance.workParamList.param[placeId].CROWN.Length; i++) {
-			int num = UniqueObject<PlaceManager>.instance.workParamList.param[placeId].CROWN[i];
-			num = Mathf.Max(num, 0);
-			if (num == 0) {
+			int crownCount = UniqueObject<PlaceManager>.instance.workParamList.param[placeId].CROWN[i];
+			crownCount = Mathf.Max(crownCount, 0);
+			if (crownCount == 0) {
 				clownNumText[i].color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Red);
 			}
 			else {
 				clownNumText[i].color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Black);
 			}
-			clownNumText[i].text = "×" + num.ToString();
-			array[i] = num;
+			clownNumText[i].text = "×" + crownCount.ToString();
+			crownCounts[i] = crownCount;
 		}
 
-		int num2 = 0;
+		int totalCoin = 0;
 		for (int j = 0; j < UniqueObject<PlaceManager>.instance.workParamList.param[placeId].CROWN.Length; j++) {
-			num2 += array[j] * UniqueObject<ConstantParam>.instance.GetIntValue("clownCoinValue" + j.ToString());
+			totalCoin += crownCounts[j] * UniqueObject<ConstantParam>.instance.GetIntValue("clownCoinValue" + j.ToString());
 		}
 
-		counNumText.text = Utils.ReplaceString(UniqueObject<LocalizeManager>.instance.GetString("reward_SECTION01_TEXT_TotalCoin_text_TotalCoin"), num2.ToString());
+		counNumText.text = Utils.ReplaceString(UniqueObject<LocalizeManager>.instance.GetString("reward_SECTION01_TEXT_TotalCoin_text_TotalCoin"), totalCoin.ToString());
 
-        int num3 = UniqueObject<PlaceManager>.instance.workParamList.param[placeId].LOTTERY;
+        int lotteryTicket = UniqueObject<PlaceManager>.instance.workParamList.param[placeId].LOTTERY;
 		if(count==0)
         {
             UniqueObject<GameManager>.instance.resultCoin = 0;
             UniqueObject<GameManager>.instance.resultLotteryTicket = 0;
         }
 
-		UniqueObject<GameManager>.instance.AddCoin(num2);
-		UniqueObject<GameManager>.instance.AddLotteryTicket(num3);
+		UniqueObject<GameManager>.instance.AddCoin(totalCoin);
+		UniqueObject<GameManager>.instance.AddLotteryTicket(lotteryTicket);
 
-		UniqueObject<GameManager>.instance.resultCoin += num2;
-		UniqueObject<GameManager>.instance.resultLotteryTicket += num3;
+		UniqueObject<GameManager>.instance.resultCoin += totalCoin;
+		UniqueObject<GameManager>.instance.resultLotteryTicket += lotteryTicket;
         
 
-		num3 = Mathf.Max(num3, 0);
-		ticketNumText.text = "×" + num3.ToString();
-		if (num3 <= 0) {
+		lotteryTicket = Mathf.Max(lotteryTicket, 0);
+		ticketNumText.text = "×" + lotteryTicket.ToString();
+		if (lotteryTicket <= 0) {
 			ticketNumText.color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Red);
 		}
 		else {
