@@ -173,17 +173,17 @@ public class ViewObserver_ItemShop : MonoBehaviour
 		{
 			if (UniqueObject<ItemManager>.instance.IsInShop(i, true) && UniqueObject<ItemManager>.instance.itemParamList.param[i].TYPE == nowTabType.ToString())
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(copyObj, copyObj.transform.parent);
-				gameObject.SetActive(true);
+				GameObject nodeObj = UnityEngine.Object.Instantiate(copyObj, copyObj.transform.parent);
+				nodeObj.SetActive(true);
 				nodeInfoList.Add(new NodeInfo
 				{
-					nodeObj = gameObject,
-					itemNumText = gameObject.transform.GetChild(5).GetChild(0).GetComponent<Text>()
+					nodeObj = nodeObj,
+					itemNumText = nodeObj.transform.GetChild(5).GetChild(0).GetComponent<Text>()
 				});
-				gameObject.transform.GetChild(2).GetChild(0).GetComponent<Text>().text = UniqueObject<ItemManager>.instance.GetDescriptionName(i);
-				gameObject.transform.GetChild(3).GetChild(0).GetComponent<Text>().text = UniqueObject<ItemManager>.instance.GetItemName(i);
-				bool flag = false;
-				bool flag2 = false;
+				nodeObj.transform.GetChild(2).GetChild(0).GetComponent<Text>().text = UniqueObject<ItemManager>.instance.GetDescriptionName(i);
+				nodeObj.transform.GetChild(3).GetChild(0).GetComponent<Text>().text = UniqueObject<ItemManager>.instance.GetItemName(i);
+				bool isItemMax = false;
+				bool hasItem = false;
 				for (int j = 0; j < UniqueObject<ItemManager>.instance.GetHaveItem(); j++)
 				{
 					if (UniqueObject<ItemManager>.instance.GetItemID(j) == i || UniqueObject<ItemManager>.instance.isMagicalClock(i))
@@ -192,44 +192,43 @@ public class ViewObserver_ItemShop : MonoBehaviour
 						{
 							if (!(UniqueObject<ItemManager>.instance.isMagicalClock(UniqueObject<ItemManager>.instance.GetItemID(j)) || UniqueObject<ItemManager>.instance.isMagicalClock(i)))
 							{
-								gameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = UniqueObject<ItemManager>.instance.GetItemNumber(j).ToString();
+								nodeObj.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = UniqueObject<ItemManager>.instance.GetItemNumber(j).ToString();
 							}
 							else
 							{
-								gameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = UniqueObject<GameManager>.instance.nowMagicClock.ToString();
+								nodeObj.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = UniqueObject<GameManager>.instance.nowMagicClock.ToString();
 							}
 							if (UniqueObject<ItemManager>.instance.GetItemNumberFromID(i) >= UniqueObject<ConstantParam>.instance.GetIntValue("itemMax"))
 							{
-								gameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Red);
-								flag = true;
+								nodeObj.transform.GetChild(4).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Red);
+								isItemMax = true;
 							}
 							else
 							{
-								gameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Black);
+								nodeObj.transform.GetChild(4).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Black);
 							}
 						}
 						else
 						{
-							gameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = "∞";
+							nodeObj.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = "∞";
 						}
-						flag2 = true;
+						hasItem = true;
 						break;
 					}
 				}
-				if (!flag2)
+				if (!hasItem)
 				{
-					gameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = 0.ToString();
+					nodeObj.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = 0.ToString();
 				}
-				gameObject.transform.GetChild(6).GetChild(0).GetComponent<Text>().text = UniqueObject<ItemManager>.instance.itemParamList.param[i].PRICE.ToString();
-				Button button = gameObject.transform.GetChild(7).GetComponent<Button>();
-				Button button2 = button;
-				int _index = i;
-				int idx = index;
-				button2.onClick.AddListener(delegate
+				nodeObj.transform.GetChild(6).GetChild(0).GetComponent<Text>().text = UniqueObject<ItemManager>.instance.itemParamList.param[i].PRICE.ToString();
+				Button button = nodeObj.transform.GetChild(7).GetComponent<Button>();
+				int itemId = i;
+				int buttonIndex = index;
+				button.onClick.AddListener(delegate
 				{
-					TapBuyButton(_index, idx, button.transform.position);
+					TapBuyButton(itemId, buttonIndex, button.transform.position);
 				});
-				gameObject.transform.GetChild(7).gameObject.AddComponent<ContentClickListener>().action = delegate
+				nodeObj.transform.GetChild(7).gameObject.AddComponent<ContentClickListener>().action = delegate
 				{
 					if (!button.interactable)
 					{
@@ -239,28 +238,28 @@ public class ViewObserver_ItemShop : MonoBehaviour
 				index++;
 				if (UniqueObject<GameManager>.instance.nowCoin >= UniqueObject<ItemManager>.instance.itemParamList.param[i].PRICE)
 				{
-					gameObject.transform.GetChild(8).gameObject.SetActive(false);
-					gameObject.transform.GetChild(6).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Black);
+					nodeObj.transform.GetChild(8).gameObject.SetActive(false);
+					nodeObj.transform.GetChild(6).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Black);
 				}
 				else
 				{
-					gameObject.transform.GetChild(8).gameObject.SetActive(true);
-					gameObject.transform.GetChild(6).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Red);
+					nodeObj.transform.GetChild(8).gameObject.SetActive(true);
+					nodeObj.transform.GetChild(6).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Red);
 				}
-				if (flag)
+				if (isItemMax)
 				{
 					button.interactable = false;
 				}
-				gameObject.transform.GetChild(1).GetChild(0).GetComponent<Image>().sprite = UniqueObject<ItemManager>.instance.GetSprite(i);
+				nodeObj.transform.GetChild(1).GetChild(0).GetComponent<Image>().sprite = UniqueObject<ItemManager>.instance.GetSprite(i);
 				if (UniqueObject<ItemManager>.instance.itemParamList.param[i].USENUM == -1 && UniqueObject<ItemManager>.instance.IsGetItem(i))
 				{
-					gameObject.transform.GetChild(10).gameObject.SetActive(true);
-					gameObject.transform.GetChild(9).gameObject.SetActive(true);
+					nodeObj.transform.GetChild(10).gameObject.SetActive(true);
+					nodeObj.transform.GetChild(9).gameObject.SetActive(true);
 				}
 				else
 				{
-					gameObject.transform.GetChild(10).gameObject.SetActive(false);
-					gameObject.transform.GetChild(9).gameObject.SetActive(false);
+					nodeObj.transform.GetChild(10).gameObject.SetActive(false);
+					nodeObj.transform.GetChild(9).gameObject.SetActive(false);
 				}
 			}
 		}
@@ -282,19 +281,19 @@ public class ViewObserver_ItemShop : MonoBehaviour
 
 	private void DelayedCall()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(nodeInfoList[nowbuttonIndex].nodeObj.transform.GetChild(7).GetChild(0).gameObject, nodeInfoList[nowbuttonIndex].nodeObj.transform.parent.parent);
-		Image image = gameObject.GetComponent<Image>();
-		gameObject.transform.position = nodeInfoList[nowbuttonIndex].nodeObj.transform.GetChild(7).GetChild(0).position;
-		UnityEngine.Object.Destroy(gameObject.GetComponent<Button>());
+		GameObject buttonEffect = UnityEngine.Object.Instantiate(nodeInfoList[nowbuttonIndex].nodeObj.transform.GetChild(7).GetChild(0).gameObject, nodeInfoList[nowbuttonIndex].nodeObj.transform.parent.parent);
+		Image image = buttonEffect.GetComponent<Image>();
+		buttonEffect.transform.position = nodeInfoList[nowbuttonIndex].nodeObj.transform.GetChild(7).GetChild(0).position;
+		UnityEngine.Object.Destroy(buttonEffect.GetComponent<Button>());
 		image.raycastTarget = false;
 		image.material = alphaEffectMaterial;
-		DOTween.ToAlpha(() => gameObject.GetComponent<Image>().color, delegate(Color color)
+		DOTween.ToAlpha(() => buttonEffect.GetComponent<Image>().color, delegate(Color color)
 		{
-			gameObject.GetComponent<Image>().color = color;
+			buttonEffect.GetComponent<Image>().color = color;
 		}, 0f, 1f).OnComplete(delegate
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(buttonEffect);
 		});
-		gameObject.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 1f);
+		buttonEffect.transform.DOScale(new Vector3(1.2f, 1.2f, 1.2f), 1f);
 	}
 }
