@@ -27,13 +27,13 @@ public class ViewObserver_BagPopup : MonoBehaviour
 
 	private void Start()
 	{
-		EventTrigger charaTrigger = closeButtonObj.AddComponent<EventTrigger>();
-		EventTrigger.Entry charaEntry = new EventTrigger.Entry();
-		charaEntry.eventID = EventTriggerType.PointerDown;
-		charaEntry.callback.AddListener((eventData) => {
+		EventTrigger closeTrigger = closeButtonObj.AddComponent<EventTrigger>();
+		EventTrigger.Entry closeEntry = new EventTrigger.Entry();
+		closeEntry.eventID = EventTriggerType.PointerDown;
+		closeEntry.callback.AddListener((eventData) => {
 			UniqueObject<GameManager>.instance.TapDownButtonMove(closeButtonObj, 1);
 		});
-		charaTrigger.triggers.Add(charaEntry);
+		closeTrigger.triggers.Add(closeEntry);
 	}
 
 	/// <summary>
@@ -75,15 +75,15 @@ public class ViewObserver_BagPopup : MonoBehaviour
 		popupWidowInfoText.text = UniqueObject<LocalizeManager>.instance.GetString("BagPopup_TEXT_info_text_info_" + setType.ToString());
 		for (int i = 0; i < UniqueObject<ItemManager>.instance.GetHaveItem(); i++)
 		{
-			bool isCanSetEquip = false;
+			bool isAlreadyEquipped = false;
 			for(int j = 0; j < bagScript.nonComsumeEquipItemId.Length; j++)
             {
 				if(bagScript.nonComsumeEquipItemId[j] == UniqueObject<ItemManager>.instance.GetItemID(i))
                 {
-					isCanSetEquip = true;
+					isAlreadyEquipped = true;
 				}
             }
-			if (isCanSetEquip)
+			if (isAlreadyEquipped)
 			{
 				continue;
 			}
