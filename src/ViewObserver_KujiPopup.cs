@@ -90,23 +90,23 @@ public class ViewObserver_KujiPopup : MonoBehaviour
 						&& !UniqueObject<VIPManager>.instance.isVip)
 					)
 				{
-					GameObject add = GameObject.Instantiate(copyObj, copyObj.transform.parent);
-					add.SetActive(true);
+					GameObject nodeObj = GameObject.Instantiate(copyObj, copyObj.transform.parent);
+					nodeObj.SetActive(true);
 
 					NodeInfo info = new NodeInfo();
-					info.nodeObj = add;
+					info.nodeObj = nodeObj;
 					info.buttonIndex = i;
 					nodeInfoList.Add(info);
 
-					add.transform.GetChild(2).GetChild(0).GetComponent<Text>().text =
+					nodeObj.transform.GetChild(2).GetChild(0).GetComponent<Text>().text =
 						UniqueObject<ItemManager>.instance.GetDescriptionName(UniqueObject<KujiManager>.instance.kujiPrizeParamList.param[i].ITEM_ID);
 
-					add.transform.GetChild(3).GetChild(0).GetComponent<Text>().text = UniqueObject<ItemManager>.instance.GetItemName(UniqueObject<KujiManager>.instance.kujiPrizeParamList.param[i].ITEM_ID) +
+					nodeObj.transform.GetChild(3).GetChild(0).GetComponent<Text>().text = UniqueObject<ItemManager>.instance.GetItemName(UniqueObject<KujiManager>.instance.kujiPrizeParamList.param[i].ITEM_ID) +
 																															   "×" + UniqueObject<KujiManager>.instance.kujiPrizeParamList.param[i].ITEM_NUM;
 
 					if (UniqueObject<ItemManager>.instance.IsComsume(UniqueObject<KujiManager>.instance.kujiPrizeParamList.param[i].ITEM_ID))
 					{
-						add.transform.GetChild(4).GetChild(0).GetComponent<Text>().text =
+						nodeObj.transform.GetChild(4).GetChild(0).GetComponent<Text>().text =
 							UniqueObject<ItemManager>.instance.GetItemNumberFromID(UniqueObject<KujiManager>.instance.kujiPrizeParamList.param[i].ITEM_ID
 							).ToString();
 						//アイテム上限越えてたら赤字で表示
@@ -114,32 +114,32 @@ public class ViewObserver_KujiPopup : MonoBehaviour
 						) >= UniqueObject<ConstantParam>.instance.GetIntValue("itemMax"))
 						{
 
-							add.transform.GetChild(4).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Red);
+							nodeObj.transform.GetChild(4).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Red);
 						}
 						else
 						{
-							add.transform.GetChild(4).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Black);
+							nodeObj.transform.GetChild(4).GetChild(0).GetComponent<Text>().color = UniqueObject<TemplateFontReference>.instance.GetFontColor(TemplateFontParameter.ColorType.Black);
 						}
 
 					}
 					else
 					{
-						add.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = "∞";
+						nodeObj.transform.GetChild(4).GetChild(0).GetComponent<Text>().text = "∞";
 					}
 
 
 					//ボタンアレベントと画像入れる
-					Button addButton = add.transform.GetChild(6).GetComponent<Button>();
+					Button selectButton = nodeObj.transform.GetChild(6).GetComponent<Button>();
 
 					int index_ = i;
-					addButton.onClick.AddListener(() =>
+					selectButton.onClick.AddListener(() =>
 					{
 						TapSelectButton(index_);
 					});
 
-					add.transform.GetChild(6).gameObject.AddComponent<ContentClickListener>();
+					nodeObj.transform.GetChild(6).gameObject.AddComponent<ContentClickListener>();
 
-					add.transform.GetChild(1).GetChild(0).GetComponent<Image>().sprite = UniqueObject<ItemManager>.instance.GetSprite(UniqueObject<KujiManager>.instance.kujiPrizeParamList.param[i].ITEM_ID);
+					nodeObj.transform.GetChild(1).GetChild(0).GetComponent<Image>().sprite = UniqueObject<ItemManager>.instance.GetSprite(UniqueObject<KujiManager>.instance.kujiPrizeParamList.param[i].ITEM_ID);
 
 				}
 			}
