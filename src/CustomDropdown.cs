@@ -33,11 +33,11 @@ public class CustomDropdown : Dropdown
     /// <returns></returns>
 	protected override GameObject CreateBlocker(Canvas rootCanvas)
 	{
-		GameObject gameObject = base.CreateBlocker(rootCanvas);
+		GameObject blocker = base.CreateBlocker(rootCanvas);
 		// The blocker is the full-screen object that catches clicks outside the list. With
 		// overrideSorting off, it sorts with its parent canvas instead of by its own sortingOrder.
-		gameObject.GetComponent<Canvas>().overrideSorting = false;
-		return gameObject;
+		blocker.GetComponent<Canvas>().overrideSorting = false;
+		return blocker;
 	}
 
     //DropdownListのObjectが削除されるタイミングで呼び出される良きタイミング
