@@ -176,9 +176,9 @@ public abstract class PSDImportedListCreator<TNode, TView, TData> : MonoBehaviou
 		//もし受け継いでいる表示プールにもうでないよーのものがあったら消去
 		// Every old node that is not a pool entry is destroyed and the list is rebuilt from
 		// scratch; pool entries are kept and reused.
-		foreach (var user in this._listNodes)
+		foreach (var node in this._listNodes)
 		{
-			if (!this._listNodePool.Contains(user)) Utils.SafeDestroyImmediate(user);
+			if (!this._listNodePool.Contains(node)) Utils.SafeDestroyImmediate(node);
 		}
 		//全消去
 		this._listNodes.Clear();
