@@ -214,16 +214,15 @@ public class OptionViewObserver : MonoBehaviour
 	//ボタン機能追加
 	public void initButton(string buttonName, UnityEngine.Events.UnityAction call)
 	{
-		var bu = GameObject.Find(buttonName).gameObject.GetComponent<Button>();
-		bu.onClick.RemoveAllListeners();
-		bu.onClick.AddListener(call);
+		var button = GameObject.Find(buttonName).gameObject.GetComponent<Button>();
+		button.onClick.RemoveAllListeners();
+		button.onClick.AddListener(call);
 	}
 
 	//ボタン非表示
 	public void hideButton(string buttonName)
 	{
-		var bu = GameObject.Find(buttonName).gameObject;
-		bu.SetActive(false);
+		GameObject.Find(buttonName).gameObject.SetActive(false);
 	}
 
 
