@@ -47,7 +47,7 @@ public class ViewObserver_Memory : MonoBehaviour {
             placeText.text = LocalizeManager.instance.GetString("PLACENAME00");
         }
 
-        placeIconImage.sprite = (Sprite)Resources.Load<Sprite>("LandIcon" + (PlaceManager.instance.GetPlaceID(OdekakeManager.instance.odekakeEventParamList.param[id].PLACE, true) + 1).ToString("D2"));
+        placeIconImage.sprite = Resources.Load<Sprite>("LandIcon" + (PlaceManager.instance.GetPlaceID(OdekakeManager.instance.odekakeEventParamList.param[id].PLACE, true) + 1).ToString("D2"));
 
         titleText.text = OdekakeManager.instance.GetOdekakeNameText(id, isNight);
         explainText.text = OdekakeManager.instance.GetOdekakeInfoText(id, isNight);
