@@ -193,7 +193,7 @@ public class ViewObserver_SlideLand : MonoBehaviour
 
     void StartComplatePlace()
     {
-        GameObject confetti = Instantiate(confettiPrefab);
+        Instantiate(confettiPrefab);
         UniqueObject<SoundManager>.instance.PlaySE( SoundData.SE.GATYA_NEW );
         tapBlocObj.SetActive( false );
         normalGrpObj.SetActive( false );
