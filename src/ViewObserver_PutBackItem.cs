@@ -11,8 +11,8 @@ public class ViewObserver_PutBackItem : MonoBehaviour
     
     public GameObject[] moveObj;
     
-    private Tween loopTween1;
-    private Tween loopTween2;
+    private Tween itemLoopTween;
+    private Tween balloonLoopTween;
 
     private Vector3[] initPos = new Vector3[4];
 
@@ -42,17 +42,16 @@ public class ViewObserver_PutBackItem : MonoBehaviour
         itemName = UniqueObject<ItemManager>.instance.GetItemName(id);
         itemCategory = UniqueObject<ItemManager>.instance.itemParamList.param[id].CATEGORY;
 
-        loopTween1?.Kill();
-        loopTween2?.Kill();
+        itemLoopTween?.Kill();
+        balloonLoopTween?.Kill();
         
         itemImage.transform.localPosition = Vector3.zero;
         balloonImage.transform.localPosition = Vector3.zero;
         
         for(int i=0; i<moveObj.Length; i++)
         {
-            var t = i;
             moveObj[i].transform.localPosition = initPos[i] + new Vector3(100.0f,0.0f,0.0f);
-            moveObj[t].transform.DOLocalMoveX(initPos[t].x, 0.25f, false);
+            moveObj[i].transform.DOLocalMoveX(initPos[i].x, 0.25f, false);
         }
         
         infoText.color = new Color(1,1,1,0.0f);
@@ -74,13 +73,13 @@ public class ViewObserver_PutBackItem : MonoBehaviour
             seq.Append(DOTween.ToAlpha(()=>itemImage.color,color=>itemImage.color=color, 0.0f, 0.65f));
             seq.Join(itemImage.transform.DOLocalMoveY(-120.0f, 0.65f, false));
             seq.SetDelay(0.5f).SetLoops(-1);
-            loopTween1 = seq;
+            itemLoopTween = seq;
             
             var seq2 = DOTween.Sequence();
             seq2.Append(DOTween.ToAlpha(()=>balloonImage.color,color=>balloonImage.color=color, 0.0f, 0.65f));
             seq2.Join(balloonImage.transform.DOLocalMoveY(-120.0f, 0.65f, false));
             seq2.SetDelay(0.5f).SetLoops(-1);
-            loopTween2 = seq2;
+            balloonLoopTween = seq2;
         });
     }
 
@@ -135,8 +134,8 @@ public class ViewObserver_PutBackItem : MonoBehaviour
             if( Input.GetMouseButtonDown(0) || isAutoTap)
             {
                 isTap = false;
-                loopTween1?.Kill();
-                loopTween2?.Kill();
+                itemLoopTween?.Kill();
+                balloonLoopTween?.Kill();
                 DOTween.ToAlpha(()=>infoText.color,color=>infoText.color=color, 0.0f, 0.25f).SetEase(Ease.Linear);
                 
                 colorTagNum = 255;
