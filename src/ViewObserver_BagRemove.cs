@@ -45,8 +45,7 @@ public class ViewObserver_BagRemove : MonoBehaviour
 		if (Debug.isDebugBuild && UniqueObject<debugManager>.instance.isAutoPlay && UniqueObject<debugManager>.instance.canAutoAction())
 		{
 			UniqueObject<debugManager>.instance.resetActionWait();
-			int randNumber = Random.Range(0, 2);
-			switch (randNumber)
+			switch (Random.Range(0, 2))
 			{
 				case 0:
 					TapRemoveButton();
