@@ -32,8 +32,8 @@ public class Yinsi : MonoBehaviour
             return;
         }
         // Any stored value other than exactly "Yes", including a missing key, leads to the prompt.
-        string @string = PlayerPrefs.GetString("yszcYes", "No");
-        if (@string.Equals("Yes"))
+        string consent = PlayerPrefs.GetString("yszcYes", "No");
+        if (consent.Equals("Yes"))
         {
             MrN.GetInstance().Login();
             return;
