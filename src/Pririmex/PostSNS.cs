@@ -23,17 +23,17 @@ namespace Pririmex
 		private void SharePost(string message, string url, float x = 0f, float y = 0f)
 		{
 			Debug.Log("SharePost message = " + message);
-			using AndroidJavaObject obj = new AndroidJavaObject(javaClassName);
+			using AndroidJavaObject sender = new AndroidJavaObject(javaClassName);
 			// The Java method is matched by name and arguments when the code runs, so a mismatch
 			// shows up at run time and not at compile time.
-			obj.Call("execShare", message, url);
+			sender.Call("execShare", message, url);
 		}
 
 		private void SharePostWithImage(string message, string url, string screenShotFileName, float x = 0f, float y = 0f)
 		{
 			Debug.Log("SharePostWithImage message = " + message + " url = " + url + " filename = " + screenShotFileName);
-			using AndroidJavaObject obj = new AndroidJavaObject(javaClassName);
-			obj.Call("execShareWithImage", message, url, screenShotFileName);
+			using AndroidJavaObject sender = new AndroidJavaObject(javaClassName);
+			sender.Call("execShareWithImage", message, url, screenShotFileName);
 		}
 	}
 }

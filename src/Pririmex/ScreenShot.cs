@@ -41,10 +41,10 @@ namespace Pririmex
 
 		private string GetScreenshotFilename(string extension)
 		{
-			string text = Path.GetRandomFileName();
+			string fileName = Path.GetRandomFileName();
 			// Drops the random extension, so a name like abcd1234.xyz becomes abcd1234.png.
-			text = text.Remove(text.LastIndexOf('.'));
-			return Path.Combine(Application.temporaryCachePath, text + "." + extension);
+			fileName = fileName.Remove(fileName.LastIndexOf('.'));
+			return Path.Combine(Application.temporaryCachePath, fileName + "." + extension);
 		}
 	}
 }
