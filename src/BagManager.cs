@@ -122,15 +122,15 @@ public class BagManager : UniqueObject<BagManager>
 
 	public int HasItemEffectNum(string category)
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < bagItemList.Length; i++)
 		{
 			if (bagItemList[i].id != -1 && ItemManager.instance.GetCategory(bagItemList[i].id) == category)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public void Save()
