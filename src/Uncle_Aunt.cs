@@ -73,8 +73,8 @@ public class Uncle_Aunt : MonoBehaviour {
 
 		if (commentData != null) {
 			string color_str = "<color=\"#D55F45";
-			string num = colorTagNum.ToString ("X").PadLeft (2,'0');
-			string colorTag = color_str + num + "\">";
+			string alphaHex = colorTagNum.ToString ("X").PadLeft (2,'0');
+			string colorTag = color_str + alphaHex + "\">";
 
 			int needLotteryTicketNum = UniqueObject<ConstantParam>.instance.GetIntValue ("needLotteryTicketNum") - UniqueObject<GameManager>.instance.nowLotteryTicket;
 
@@ -99,7 +99,7 @@ public class Uncle_Aunt : MonoBehaviour {
 			if (commentData == null) {
 				colorTagNum = 0xFF;
 				DOTween.To (()=> colorTagNum, color=> colorTagNum = color,	0x00, 1.0f).SetDelay(1.6f);
-				commentData = Instantiate (commentPrefab, GameObject.Find("CharaCommentRoot").transform) as GameObject;
+				commentData = Instantiate (commentPrefab, GameObject.Find("CharaCommentRoot").transform);
 				commentData.transform.position = transform.position + new Vector3 (50f, 0f, 0f);
 				commentData.GetComponent<Image> ().sprite = commentSprite;
 				commentData.GetComponent<Image> ().SetNativeSize ();
