@@ -18,7 +18,7 @@ namespace Pririmex.Examples
             _output.Clear();
             // Unity's bool conversion is false for unassigned or destroyed objects, so both cases
             // are skipped.
-            if ((bool)_attDialogCanvas)
+            if (_attDialogCanvas)
             {
                 _attDialogCanvas.SetActive(value: true);
             }
