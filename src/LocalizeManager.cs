@@ -64,7 +64,6 @@ public class LocalizeManager : UniqueObject<LocalizeManager>
             Init();
         }
         
-        int num = textDictionary[languageID].Count;
         return textDictionary[languageID].ContainsKey(key);
     }
     
@@ -75,7 +74,6 @@ public class LocalizeManager : UniqueObject<LocalizeManager>
             Init();
         }
 
-        int num = textDictionary[languageID].Count;
         if (Debug.isDebugBuild && textDictionary[languageID].ContainsKey(key) == false)
         {
             Debug.LogError("localizeTextに [" + key + "] が存在しません！");
