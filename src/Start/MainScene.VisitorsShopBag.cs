@@ -158,9 +158,9 @@ public static partial class MainScene
 			.Set("nodeInfoList", new List<ViewObserver_BagPopup.NodeInfo>()).Set("closeButtonObj", pdoc.transform.Find("BUTTON_close").gameObject);
 
 		GameObject bagCanvas = ShopBagWindow("Canvas-bag", 5, out GameObject doc);
-		var slots = new ViewObserver_Bag.EquipButtonInfo[6];
+		var slots = new ViewObserver_Bag.EquipButtonInfo[BagManager.SLOT_MAX];
 		string[] typeNames = { "たべもの", "たべもの", "どうぐ", "どうぐ", "ひみつ", "ひみつ" };
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < BagManager.SLOT_MAX; i++)
 		{
 			GameObject b = Btn(doc, "BUTTON_item" + i, -120 + 240 * (i % 2), -60 - 150 * (i / 2), 200, 130).gameObject;
 			RawImage item = Node<RawImage>(b, "image_item");
