@@ -160,20 +160,17 @@ public class SaveManager : UniqueObject<SaveManager>
 
     public void Read(string name, ref long value)
     {
-        var tmp = PlayerPrefs.GetString(name);
-        value = Convert.ToInt64(tmp);
+        value = Convert.ToInt64(PlayerPrefs.GetString(name));
     }
 
     public void Read(string name, ref double value)
     {
-        var tmp = PlayerPrefs.GetString(name);
-        value = Convert.ToDouble(tmp);
+        value = Convert.ToDouble(PlayerPrefs.GetString(name));
     }
 
     public void Read(string name, ref decimal value)
     {
-        var tmp = PlayerPrefs.GetString(name);
-        value = Convert.ToDecimal(tmp);
+        value = Convert.ToDecimal(PlayerPrefs.GetString(name));
     }
 
     public void Read(string name, ref bool value)
@@ -184,8 +181,7 @@ public class SaveManager : UniqueObject<SaveManager>
             return;
         }
 
-        var tmp = PlayerPrefs.GetString(name);
-        value = Convert.ToBoolean(tmp);
+        value = Convert.ToBoolean(PlayerPrefs.GetString(name));
     }
 
     public void Flush()
